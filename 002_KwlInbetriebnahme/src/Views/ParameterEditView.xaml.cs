@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+using KwlInbetriebnahme.Datenbankstrukturen;
+
+
+namespace KwlInbetriebnahme.Views
+{
+    public partial class ParameterEditView : UserControl
+    {
+        /// <summary>
+        /// Layout and bindings come entirely from the XAML; there is no code-behind logic.
+        /// </summary>
+        public ParameterEditView()
+        {
+            InitializeComponent();
+        }
+    }
+}

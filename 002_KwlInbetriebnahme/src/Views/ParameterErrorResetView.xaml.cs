@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+
+
+namespace KwlInbetriebnahme.Views
+{
+	public partial class ParameterErrorResetView : UserControl
+	{
+		/// <summary>
+		/// Layout and bindings come entirely from the XAML; there is no code-behind logic.
+		/// </summary>
+		public ParameterErrorResetView()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace KwlInbetriebnahme.Views
+{
+	public partial class ParameterMultiStateEditView : UserControl
+	{
+		/// <summary>
+		/// Layout and bindings come entirely from the XAML; there is no code-behind logic.
+		/// </summary>
+		public ParameterMultiStateEditView()
+		{
+			InitializeComponent();
+		}
+	}
+}
