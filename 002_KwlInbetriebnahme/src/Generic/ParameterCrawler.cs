@@ -99,6 +99,16 @@ namespace KwlInbetriebnahme.Generic
         }
 
 
+        public String RawValue(UInt16 ParaID)
+        {
+            return RawValue(ParaID, 0, false);
+        }
+
+        public String RawValue(UInt16 ParaID, UInt16 SubID)
+        {
+            return RawValue(ParaID, SubID, false);
+        }
+
         public String[] ReadFromDevice(UInt16 ParaID)
         {
             HERMES.Interface.Parameter Para = null;

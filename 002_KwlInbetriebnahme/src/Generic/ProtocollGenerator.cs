@@ -8,7 +8,9 @@ using PdfSharp.Drawing.Layout;
 using KwlInbetriebnahme.Model;
 using HERMES.Interface;
 using System.IO;
-using System.Drawing;
+using PdfSharp;
+using PdfSharp.Fonts;
+using Rectangle = PdfSharp.Drawing.XRect;
 using System.Linq.Expressions;
 
 namespace KwlInbetriebnahme.Generic
@@ -24,7 +26,7 @@ namespace KwlInbetriebnahme.Generic
 		private PdfDocument MyDocument;
 		private PdfPage MyPage;
 		private XGraphics MyGfx;
-		private System.Drawing.Rectangle MyLineRectangle;
+		private Rectangle MyLineRectangle;
 		/// <summary>
 		/// TextPosLine is the x cursor and TextPosTop the y cursor in points; each page starts at x
 		/// 10, y 0, and rows are two 285-wide cells, giving 10 to 580.
@@ -113,14 +115,16 @@ namespace KwlInbetriebnahme.Generic
 		/// </summary>
 		private List<XFont> CreateFontList()
 		{
+			if (GlobalFontSettings.FontResolver == null)
+				GlobalFontSettings.FontResolver = new ProtocollFontResolver();
 			List<XFont> lstFonts = new List<XFont>();
-			lstFonts.Add(new XFont("Arial", 12, XFontStyle.Bold));													//0
-			lstFonts.Add(new XFont("Arial", 10, XFontStyle.Bold));													//1
-			lstFonts.Add(new XFont("Arial", 8, XFontStyle.Regular));                                                //2
-			lstFonts.Add(new XFont("Arial", 8, XFontStyle.Bold));                                                 //3
-			lstFonts.Add(new XFont("Arial", 16, XFontStyle.Bold));                                                 //4
-			lstFonts.Add(new XFont("Arial", 10, XFontStyle.Regular));                                                 //5
-			lstFonts.Add(new XFont("Arial", 10, XFontStyle.Bold | XFontStyle.Underline));			                    //6
+			lstFonts.Add(new XFont("Arial", 12, XFontStyleEx.Bold));													//0
+			lstFonts.Add(new XFont("Arial", 10, XFontStyleEx.Bold));													//1
+			lstFonts.Add(new XFont("Arial", 8, XFontStyleEx.Regular));                                                //2
+			lstFonts.Add(new XFont("Arial", 8, XFontStyleEx.Bold));                                                 //3
+			lstFonts.Add(new XFont("Arial", 16, XFontStyleEx.Bold));                                                 //4
+			lstFonts.Add(new XFont("Arial", 10, XFontStyleEx.Regular));                                                 //5
+			lstFonts.Add(new XFont("Arial", 10, XFontStyleEx.Bold | XFontStyleEx.Underline));			                    //6
 			return lstFonts;
 		}
 
@@ -424,11 +428,11 @@ namespace KwlInbetriebnahme.Generic
         {
             if (p.ExcludedFromProtocoll) return;
             TextPosLine = 10;
-            MyLineRectangle = new System.Drawing.Rectangle(TextPosLine, TextPosTop, 285, 20);
+            MyLineRectangle = new Rectangle(TextPosLine, TextPosTop, 285, 20);
             MyGfx.DrawRectangle(MyPens[1], MyLineRectangle);
             MyGfx.DrawString(p.Name, MyFonts[5], XBrushes.Black, new XRect(12, TextPosTop + 5, 285, 20), XStringFormats.TopLeft);
             TextPosLine += 285;
-            MyLineRectangle = new System.Drawing.Rectangle(TextPosLine, TextPosTop, 285, 20);
+            MyLineRectangle = new Rectangle(TextPosLine, TextPosTop, 285, 20);
             MyGfx.DrawRectangle(MyPens[1], MyLineRectangle);
             // Disabled elements and elements without a value print "-" so every row keeps its
             // value cell.
@@ -445,11 +449,11 @@ namespace KwlInbetriebnahme.Generic
         {
             if (p.ExcludedFromProtocoll) return;
             TextPosLine = 10;
-            MyLineRectangle = new System.Drawing.Rectangle(TextPosLine, TextPosTop, 285, 20);
+            MyLineRectangle = new Rectangle(TextPosLine, TextPosTop, 285, 20);
             MyGfx.DrawRectangle(MyPens[1], MyLineRectangle);
             MyGfx.DrawString(p.Name, MyFonts[5], XBrushes.Black, new XRect(12, TextPosTop + 5, 285, 20), XStringFormats.TopLeft);
             TextPosLine += 285;
-            MyLineRectangle = new System.Drawing.Rectangle(TextPosLine, TextPosTop, 285, 20);
+            MyLineRectangle = new Rectangle(TextPosLine, TextPosTop, 285, 20);
             MyGfx.DrawRectangle(MyPens[1], MyLineRectangle);
             if ((p.IsElementEnabled || p.IsElementEnabledStyle) && p.Value != null) MyGfx.DrawString(p.Value, MyFonts[5], XBrushes.Black, new XRect(TextPosLine + 2, TextPosTop + 5, 285, 20), XStringFormats.TopLeft);
             else MyGfx.DrawString("-", MyFonts[5], XBrushes.Black, new XRect(TextPosLine + 2, TextPosTop + 5, 285, 20), XStringFormats.TopLeft);

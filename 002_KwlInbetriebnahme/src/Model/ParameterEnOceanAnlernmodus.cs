@@ -341,16 +341,16 @@ namespace KwlInbetriebnahme.Model
             else IsLearnmodeActive = true;
 
             crawler.ReadFromDevice(982); //DeviceID
-            this.DeviceId = crawler.ReadFromDevice<UInt32>(982);
+            this.DeviceId = crawler.ReadFromDevice<UInt32>(982, 0);
             crawler.ReadFromDevice(983); //RORG
             crawler.ReadFromDevice(984); //FUNC
             crawler.ReadFromDevice(985); //TYP
-            this.eepRORG = crawler.ReadFromDevice<byte>(983);
-            this.eepFUNC = crawler.ReadFromDevice<byte>(984);
-            this.eepTYP = crawler.ReadFromDevice<byte>(985);
+            this.eepRORG = crawler.ReadFromDevice<byte>(983, 0);
+            this.eepFUNC = crawler.ReadFromDevice<byte>(984, 0);
+            this.eepTYP = crawler.ReadFromDevice<byte>(985, 0);
 
             crawler.ReadFromDevice(986); //Sensor Name
-            this.SensorName = crawler.ReadFromDevice<byte>(986);
+            this.SensorName = crawler.ReadFromDevice<byte>(986, 0);
 
             if (Application.Current != null)
             {

@@ -10,7 +10,8 @@ using ZD.Common;
 namespace KwlInbetriebnahme.Model
 {
     /// <summary>
-    /// These are None, six values matching the six segments of a day, and the whole day.
+    /// These are None, six values matching the six segments of a day, and the whole day, then
+    /// the start time and the mode of each segment as the edit views select them.
     /// </summary>
     public enum ZpNewSelectedElementType
     {
@@ -21,7 +22,19 @@ namespace KwlInbetriebnahme.Model
         ZpNewSegment4,
         ZpNewSegment5,
         ZpNewSegment6,
-        ZpNewDay
+        ZpNewDay,
+        StartZeitSeg1,
+        StartZeitSeg2,
+        StartZeitSeg3,
+        StartZeitSeg4,
+        StartZeitSeg5,
+        StartZeitSeg6,
+        ZpModusSeg1,
+        ZpModusSeg2,
+        ZpModusSeg3,
+        ZpModusSeg4,
+        ZpModusSeg5,
+        ZpModusSeg6
     }
 
     public enum ZpViewState_e
@@ -33,7 +46,22 @@ namespace KwlInbetriebnahme.Model
         ZP_VIEW_STATE_SEGMENT_LIST,
 
         // Segment View Screen
-        ZP_VIEW_STATE_SEGMENT_DETAIL
+        ZP_VIEW_STATE_SEGMENT_DETAIL,
+
+        // Values of the selected day(s)
+        ZP_VIEW_STATE_EDIT_VALUES,
+
+        // One value of a segment
+        ZP_VIEW_STATE_EDIT_SINGLE_VALUE,
+
+        // Plot of a day
+        ZP_VIEW_STATE_SHOW_PLOT,
+
+        // Day to copy from
+        ZP_VIEW_STATE_SOURCE_DAY_SELECTION,
+
+        // Days to copy to
+        ZP_VIEW_STATE_TARGET_DAY_SELECTION
     }
 
     /// <summary>

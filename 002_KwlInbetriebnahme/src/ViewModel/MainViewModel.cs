@@ -1383,7 +1383,7 @@ namespace KwlInbetriebnahme.ViewModel
                                         if (obj != null)
                                         {
                                             ParameterFloat cmdParameter = new ParameterFloat();
-                                            ushort temp;
+                                            ushort temp = 0;
                                             bool convertEnable = true;
                                             // The write only happens if both ParaId and SubId
                                             // parse as UInt16. If the first parse fails, && skips
@@ -1407,7 +1407,7 @@ namespace KwlInbetriebnahme.ViewModel
                                         if (obj2 != null)
                                         {
                                             ParameterFloat cmdParameter = new ParameterFloat();
-                                            ushort temp;
+                                            ushort temp = 0;
                                             bool convertEnable = true;
                                             convertEnable = convertEnable && UInt16.TryParse(obj2.ActionOnLeave.ParaId, out temp);
                                             cmdParameter.ParaId = temp;
