@@ -374,7 +374,7 @@ namespace KwlInbetriebnahme.Generic
             TextPosLine = 10;
             Bereich = new Rectangle(TextPosLine, TextPosTop, 285, 20);
             MyGfx.DrawRectangle(MyPens[1], Bereich);
-            MyGfx.DrawString((App.Instance.TryFindResource("NameMitSpace") as string) + Info.Straße, MyFonts[5], XBrushes.Black, new XRect(10 + 2, TextPosTop + 5, 285, 20), XStringFormats.TopLeft);
+            MyGfx.DrawString((App.Instance.TryFindResource("Strasse") as string) + Info.Straße, MyFonts[5], XBrushes.Black, new XRect(10 + 2, TextPosTop + 5, 285, 20), XStringFormats.TopLeft);
             TextPosLine += 285;
             Bereich = new Rectangle(TextPosLine, TextPosTop, 285, 20);
             MyGfx.DrawRectangle(MyPens[1], Bereich);

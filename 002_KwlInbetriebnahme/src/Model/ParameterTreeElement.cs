@@ -917,10 +917,7 @@ namespace KwlInbetriebnahme.Model
             int.TryParse(valStr3, out iStr3);
             int.TryParse(valStr4, out iStr4);
 
-            SelectedIp.IpAdr1 = iStr1;
-            SelectedIp.IpAdr2 = iStr2;
-            SelectedIp.IpAdr3 = iStr3;
-            SelectedIp.IpAdr4 = iStr4;
+            SelectedIp = new KwlIpAdr(iStr1, iStr2, iStr3, iStr4);
 
             if (Application.Current != null)
             {

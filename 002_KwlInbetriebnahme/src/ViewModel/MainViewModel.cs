@@ -377,7 +377,7 @@ namespace KwlInbetriebnahme.ViewModel
             set
             {
                 _selectedOldZp = value;
-                OnPropertyChanged("SelectedZp");
+                OnPropertyChanged("SelectedOldZp");
             }
         }
 
@@ -387,7 +387,7 @@ namespace KwlInbetriebnahme.ViewModel
             set
             {
                 _selectedNewZp = value;
-                OnPropertyChanged("SelectedZp");
+                OnPropertyChanged("SelectedNewZp");
             }
         }
 
@@ -1695,7 +1695,7 @@ namespace KwlInbetriebnahme.ViewModel
                     }
                     if (this.SelectedParameter.GetType() == typeof(ParameterTime))
                     {
-                        ((ParameterTime)SelectedParameter).SelectedTime = DateTime.Now.TimeOfDay;
+                        ((ParameterTime)EditParameter).SelectedTime = DateTime.Now.TimeOfDay;
                         ViewStack.Push(new ParameterTimeEditViewTypeViewModel() { Parameter = SelectedParameter });
                     }
                         
