@@ -301,7 +301,7 @@ namespace KWL_Update
                                 KwlInbetriebnahme.Generic.KwlDataset FactoryDataset = new KwlInbetriebnahme.Generic.KwlDataset();
                                 if (FactoryDataset.ReadDatasetFromFile("KWL_Werkseinstellungen.Dataset") == true)
                                 {
-                                    if (FactoryDataset.CheckSerialForKnownDataset(RawSerial) != KwlInbetriebnahme.Generic.KwlSerial.SerialCheckState.VALID_SERIAL)
+                                    if (FactoryDataset.CheckSerialForKnownDataset(RawSerial) != KwlInbetriebnahme.Generic.KwlDatasetError_e.ERROR_NONE)
                                     {
                                         ShowMessageError(TextTranslator.GetString("Verbindungsfehler"), TextTranslator.GetString("UnbekanntesGeraet"));
                                         this.GUI_State = GUI_States_e.GUI_STATE_ERROR;
@@ -1590,7 +1590,7 @@ namespace KWL_Update
             }
             if (FactoryDataset.ReadDatasetFromFile("KWL_Werkseinstellungen.Dataset") == true)
             {
-                if (FactoryDataset.CheckSerialForKnownDataset(RawSerial) == KwlInbetriebnahme.Generic.KwlSerial.SerialCheckState.VALID_SERIAL)
+                if (FactoryDataset.CheckSerialForKnownDataset(RawSerial) == KwlInbetriebnahme.Generic.KwlDatasetError_e.ERROR_NONE)
                 {
                     this.UploadFactorySettings(FactoryDataset.GetDatasetFromSerial(RawSerial), RawSerial);
                 }
