@@ -1165,7 +1165,7 @@ namespace KWL_Update
                 }
                 System.Threading.Thread.Sleep(100);
             }
-            if (Timeout == 0)
+            if (Timeout < 0)
             {
                 return false;
             }
@@ -1771,8 +1771,8 @@ namespace KWL_Update
             {
                 try
                 {
-                    File.Delete(ProduktnamePara.Value(0)
-                        + "_" + ProduktnamePara.Value(1) + ".xml");
+                    File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "HERMESelectronic", ProduktnamePara.Value(0)
+                        + "_" + ProduktnamePara.Value(1) + ".xml"));
                 }
                 catch (Exception)
                 {
