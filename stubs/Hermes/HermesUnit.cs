@@ -63,7 +63,7 @@ namespace HERMES.Interface
             this.Add(800, Parameter.DataTypes.UINT8, Schreiben, 0, 0, 0, 0);        // IP address
             this.Add(801, Parameter.DataTypes.STRING, Schreiben, "KWL");            // unit name
             this.Add(830, Parameter.DataTypes.UINT16, Schreiben, 1);                // schedule kind: 1 old, 2 new
-            this.Add(980, Parameter.DataTypes.UINT8, Lesen, 1);                     // EnOcean module present
+            this.Add(980, Parameter.DataTypes.UINT8, Lesen, 0);                     // EnOcean licence: none
             this.Add(981, Parameter.DataTypes.UINT8, Schreiben, 0);                 // learn state
             this.Add(982, Parameter.DataTypes.UINT32, Schreiben, 0);                // received device: id, EEP, name
             foreach (UInt16 id in new UInt16[] { 983, 984, 985, 986, 1006, 1007 })
