@@ -1,12 +1,11 @@
 // Stand-in for the ventilation unit as KWL Inbetriebnahme reaches it over HERMES.Interface (see
 // ../Unit/Interface.cs): the parameters the program and its UserInterface.content use, and the unit's
-// answers to the commands written to it. Commands complete at once: parameter 4 reads 0 again,
-// 313 clears the active error, 981/1006/1007 teach in, store and delete an EnOcean device,
-// 28 restarts the unit.
+// answers to the commands written to it. Commands complete at once (4 and 28 as in
+// ../Unit/Commands.cs): 313 clears the active error, 981/1006/1007 teach in, store and delete an
+// EnOcean device.
 namespace HERMES.Interface
 {
     using System;
-    using System.Linq;
 
     internal partial class SimulatedUnit
     {
@@ -77,11 +76,7 @@ namespace HERMES.Interface
             }
             this.Add(993, Parameter.DataTypes.FLOAT, Lesen, Nullen(EnOceanPlaetze));
             this.Add(994, Parameter.DataTypes.FLOAT, Lesen, Nullen(EnOceanPlaetze));
-            this.Add(2000, Parameter.DataTypes.UINT16, Schreiben, Nullen(ListenLaenge)); // factory-settings list
-            this.Add(2001, Parameter.DataTypes.UINT16, Schreiben, Nullen(ListenLaenge));
-            this.Add(2002, Parameter.DataTypes.UINT32, Schreiben, Nullen(ListenLaenge));
-            this.Add(2003, Parameter.DataTypes.UINT8, Schreiben, 0);
-            this.Add(2004, Parameter.DataTypes.UINT8, Lesen, ListenLaenge);
+            this.AddFactorySettingsList(ListenLaenge, Schreiben);
             // the list it left the works with: fan level, nominal air flow, operating mode, room temperature
             UInt16[] werkIds = { 225, 400, 522, 550 };
             UInt32[] werkWerte = { 2, 150, 1, 21 };
@@ -100,20 +95,6 @@ namespace HERMES.Interface
             Int64 wert = (p.DataType == Parameter.DataTypes.STRING) ? 0 : p.ReadFromDevice<Int64>(sub);
             switch (p.ParameterID)
             {
-                case 4:
-                    if (wert == 12345)
-                    {
-                        this.ApplyFactorySettings();
-                    }
-                    p.Set(0, 0);
-                    break;
-                case 28:
-                    if (wert == 336742804)
-                    {
-                        p.Set(0, 0);
-                        this.Restart();
-                    }
-                    break;
                 case 225:
                     this.Parameters[226].Set(0, wert);
                     break;
@@ -187,11 +168,6 @@ namespace HERMES.Interface
             {
                 p.Set(i, 0);
             }
-        }
-
-        private static object[] Nullen(int anzahl)
-        {
-            return Enumerable.Repeat<object>(0, anzahl).ToArray();
         }
     }
 }

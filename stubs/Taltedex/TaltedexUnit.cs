@@ -1,8 +1,7 @@
 // Stand-in for the ventilation unit as KWL Update reaches it over TALTEDEX.Interface (see
 // ../Unit/Interface.cs): its parameters and its answers to the commands written to it, in
 // application mode ("DRATELIO KWL") and in bootloader mode ("KWL Bootloader"). Commands complete
-// at once: parameter 4 reads 0 again (12345 applies the factory-settings list); 28 <- 336742804
-// restarts the unit, 29 <- 1 restarts it into the bootloader. The bootloader (command parameter 20)
+// at once (4 and 28 as in ../Unit/Commands.cs); 29 <- 1 restarts the unit into the bootloader. The bootloader (command parameter 20)
 // erases and writes 512-byte flash pages, keeps the firmware info written to 10-15 (else the restart
 // back to the application (20 <- 4) restores the old info) and checks whether a firmware fits the
 // unit (20 <- 10 answers 0: fits, 1: product or hardware out of range, 2: serial does not match).
@@ -88,11 +87,7 @@ namespace TALTEDEX.Interface
             this.Add(400, Parameter.DataTypes.FLOAT, Einstellung, 180f);            // nominal air flow,
             this.Add(522, Parameter.DataTypes.UINT8, Einstellung, 2);               // operating mode,
             this.Add(550, Parameter.DataTypes.FLOAT, Einstellung, 22.5f);           // room temperature
-            this.Add(2000, Parameter.DataTypes.UINT16, Befehl, Nullen(ListenLaenge)); // factory-settings list
-            this.Add(2001, Parameter.DataTypes.UINT16, Befehl, Nullen(ListenLaenge));
-            this.Add(2002, Parameter.DataTypes.UINT32, Befehl, Nullen(ListenLaenge));
-            this.Add(2003, Parameter.DataTypes.UINT8, Befehl, 0);
-            this.Add(2004, Parameter.DataTypes.UINT8, Lesen, ListenLaenge);
+            this.AddFactorySettingsList(ListenLaenge, Befehl);
             this.Add(2010, Parameter.DataTypes.STRING, Befehl, "");                 // app files: name,
             this.Add(2011, Parameter.DataTypes.UINT8, Befehl, 0);                   // command (0 idle),
             this.Add(2012, Parameter.DataTypes.UINT8, Befehl, Nullen(256));         // data, size of the data,
@@ -112,20 +107,6 @@ namespace TALTEDEX.Interface
         {
             switch (p.ParameterID)
             {
-                case 4:
-                    if (p.ReadFromDevice<UInt32>(0) == 12345)
-                    {
-                        this.ApplyFactorySettings();
-                    }
-                    p.Set(0, 0);
-                    break;
-                case 28:
-                    if (p.ReadFromDevice<UInt32>(0) == 336742804)
-                    {
-                        p.Set(0, 0);
-                        this.Restart();
-                    }
-                    break;
                 case 29:
                     if (p.ReadFromDevice<UInt32>(0) == 1)
                     {
@@ -263,11 +244,6 @@ namespace TALTEDEX.Interface
                 }
             }
             return crc;
-        }
-
-        private static object[] Nullen(int anzahl)
-        {
-            return Enumerable.Repeat<object>(0, anzahl).ToArray();
         }
     }
 }

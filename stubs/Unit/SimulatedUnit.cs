@@ -1,7 +1,8 @@
 // Stand-in for the ventilation unit itself (see Interface.cs): one unit per process, simulated in-process.
 // This file is its connection: found on USB vendor id 0x1252, dropped off for a moment on a restart and
 // found again as a new connection. Its parameter set and its answers to commands are the parts
-// each program's stand-in adds (partial methods Define, Shows and Written).
+// each program's stand-in adds (partial methods Define, Shows and Written; the commands both answer
+// alike are in Commands.cs).
 namespace
 #if HERMES
 HERMES.Interface
@@ -42,6 +43,7 @@ TALTEDEX.Interface
 
         internal void OnWritten(Parameter p, UInt16 sub)
         {
+            this.SystemCommand(p);
             this.Written(p, sub);
         }
 
