@@ -135,7 +135,7 @@ EINSTELLUNGEN = [
     group("Netzwerk", 45, 4),
     entry("ParameterIpAdr", "IP-Adresse", 800, 45),
     entry("ParameterString", "Gerätename", 801, 45),
-    group("EnOcean", 46, 4, "ServiceModeOrEnOceanEnabled"),
+    group("EnOcean", 46, 4, "EnOcean"),
     entry("ParameterEnOceanAnlernmodus", "Anlernmodus", 981, 46, ParameterStates=states([(0, "Aus"), (1, "Ein"), (2, "Ein")]),
           SensorTypesListed=RAEUME),
     entry("ParameterEnOceanDeviceEdit", "Gerät 1", 987, 46, show=["EnOceanDev1"], Identifier="EditEnOceanDev1",

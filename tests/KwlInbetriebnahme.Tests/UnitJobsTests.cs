@@ -13,7 +13,7 @@ namespace KwlInbetriebnahme.Tests
 
     // The jobs of KWL Inbetriebnahme against the simulated unit (one per process, so these run in
     // one class, one after another), and the shipped UserInterface.content.
-    public class UnitJobsTests
+    public partial class UnitJobsTests
     {
         private readonly HERMESParaInterface _schnittstelle = new HERMESParaInterface();
         private readonly KwlModel _model = new KwlModel();
