@@ -1,6 +1,6 @@
 // Stand-in for the ventilation unit as KWL Update reaches it over TALTEDEX.Interface (see
 // ../Unit/Interface.cs): its parameters and its answers to the commands written to it, in
-// application mode ("DRATELIO KWL") and in bootloader mode ("KWL Bootloader"). Commands complete
+// application mode and in bootloader mode (each with its description, Anwendung and Bootloader below). Commands complete
 // at once (4 and 28 as in ../Unit/Commands.cs); 29 <- 1 restarts the unit into the bootloader. The bootloader (command parameter 20)
 // erases and writes 512-byte flash pages, keeps the firmware info written to 10-15 (else the restart
 // back to the application (20 <- 4) restores the old info) and checks whether a firmware fits the

@@ -1,6 +1,7 @@
 // Stand-in for the Parameter class of the unit's USB parameter library (see Interface.cs). A parameter
 // holds its sub values boxed in its own type (Data); reading and writing go to the simulated unit,
-// which reacts to the written commands (SimulatedUnit.Written).
+// which reacts to the written commands (SimulatedUnit.Written). Values turn into text and back in the
+// current culture, as the unit's library hands them to the program.
 namespace
 #if HERMES
 HERMES.Interface
@@ -154,7 +155,7 @@ TALTEDEX.Interface
 
         private static object ToType(object value, Type type)
         {
-            return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+            return Convert.ChangeType(value, type, CultureInfo.CurrentCulture);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace KwlInbetriebnahme.Tests
                 "<Device Description='KWL'>" +
                 "<Parameter ParameterID='94' DataType='STRING' AccessModes='ReadUser'><Value>K241210001123456BB23</Value></Parameter>" +
                 "<Parameter ParameterID='982' DataType='UINT32' AccessModes='ReadUser'><Value>305419896</Value><Value>7</Value></Parameter>" +
-                "<Parameter ParameterID='120' DataType='FLOAT' AccessModes='WriteUser'><Value>21.5</Value></Parameter>" +
+                "<Parameter ParameterID='120' DataType='FLOAT' AccessModes='WriteUser'><Value>21,5</Value></Parameter>" +
                 "</Device>");
             _crawler = new ParameterCrawler(Device.ReadFromFile(_datei));
         }
