@@ -147,7 +147,12 @@ EINSTELLUNGEN = [
 SERVICE = [
     group("Wartung", 51, 5),
     entry("ParameterCodeInput", "Zugangscode", 0, 51),
-    entry("ParameterSchalttest", "Schalttest Bypass", 512, 51, Identifier="Bypass", ParameterStates=AUS_EIN,
+    # the switch test has its own group: a message on entering and leaving; leaving switches the output off (512 = 0)
+    entry("ParameterGroupWithMsgAndAction", "Schalttest", group=52, base=5,
+          MessageOnEnter="Im Schalttest werden die Ausgänge des Geräts direkt geschaltet.",
+          MessageOnLeave="Beim Verlassen wird der getestete Ausgang wieder ausgeschaltet.",
+          ActionOnEnter="", ActionOnLeave="<ParaId>512</ParaId><SubId>0</SubId><Value>0</Value>"),
+    entry("ParameterSchalttest", "Schalttest Bypass", 512, 52, Identifier="Bypass", ParameterStates=AUS_EIN,
           ParameterDependency="<ParameterDependencyElement><Identifier>Bypass</Identifier>"
                               "</ParameterDependencyElement>"),
     entry("ParameterDataset", "Datensatz speichern", 96, 51, Identifier="ReadDataset", ParameterStates=NEIN_JA),

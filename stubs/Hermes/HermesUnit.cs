@@ -31,7 +31,7 @@ namespace HERMES.Interface
             this.Add(28, Parameter.DataTypes.UINT32, Schreiben, 0);                 // restart
             this.Add(92, Parameter.DataTypes.UINT16, Schreiben,                     // year, month, day, hour, minute, second
                 jetzt.Year, jetzt.Month, jetzt.Day, jetzt.Hour, jetzt.Minute, jetzt.Second);
-            this.Add(94, Parameter.DataTypes.STRING, Schreiben, "W2410471151234525AEE"); // serial
+            this.Add(94, Parameter.DataTypes.STRING, Schreiben, "");     // serial: none, a new unit
             this.Add(96, Parameter.DataTypes.UINT8, Schreiben, 0);                  // dataset transfer running
             this.Add(200, Parameter.DataTypes.FLOAT, Lesen, 8.5f);                  // outdoor air
             this.Add(201, Parameter.DataTypes.FLOAT, Lesen, 19.0f);                 // supply air

@@ -74,8 +74,10 @@ namespace KwlInbetriebnahme.Tests
         [Fact]
         public void WerkseinstellungenZurSerieWerdenGeladenUndDieEinheitStartetNeu()
         {
-            // as after the serial input: the shipped dataset's record for the unit's serial
-            string serie = _kwl.Parameters[94].RawValue();
+            // a new unit has no valid serial, so connecting opens the serial input (MainViewModel.Connect)
+            Assert.False(new KwlSerial(_kwl.Parameters[94].RawValue()).IsSerialValid);
+            // as after the serial input: the shipped dataset's record for the typed serial (part number 47115)
+            string serie = "W2410471151234525AEE";
             var dataset = new KwlDataset();
             Assert.True(dataset.ReadDatasetFromFile("KWL_Werkseinstellungen.Dataset"));
             KwlDataset.ExportDataStructure daten = dataset.GetDatasetFromSerial(serie);
@@ -107,6 +109,29 @@ namespace KwlInbetriebnahme.Tests
             wieder.DeviceInitialize(true, true);
             Assert.All(daten.ParameterData, w => Assert.Equal(w.Werkseinstellungen.ToString(), wieder.Parameters[w.ParameterId].RawValue(w.ParameterSubId)));
             Assert.Equal("0", wieder.Parameters[4].RawValue());
+            // the next connect finds the typed serial and goes to the home view
+            Assert.Equal(serie, wieder.Parameters[94].RawValue());
+            Assert.True(new KwlSerial(wieder.Parameters[94].RawValue()).IsSerialValid);
+        }
+
+        [Fact]
+        public void SchalttestGruppeMeldetUndSchaltetBeimVerlassenAus()
+        {
+            KwlModel inhalt = KwlModel.ReadFromFile("UserInterface.content");
+            var gruppe = inhalt.CompleteParameterList.OfType<ParameterGroupWithMsgAndAction>().Single();
+            Assert.Contains(inhalt.CompleteParameterList, p => p.GetType() == typeof(ParameterSchalttest) && p.GroupId == gruppe.GroupId);
+            Assert.NotEmpty(gruppe.ActualMessage);
+            gruppe.ViewState = ParameterGroupWithMsgAndAction.ViewState_e.ViewState_MessageOnLeaveBack;
+            Assert.NotEmpty(gruppe.ActualMessage);
+            // OK on the enter message reads the enter action
+            Assert.NotNull(gruppe.ActionOnEnter);
+            _kwl.Parameters[512].WriteToDevice((byte)1);
+
+            // OK on the leave message writes the leave action as MainViewModel does
+            ParameterAction aktion = gruppe.ActionOnLeave;
+            _model.WriteParameterToDevice(new ParameterFloat { ParaId = ushort.Parse(aktion.ParaId), SubId = ushort.Parse(aktion.SubId), RawValue = aktion.Value });
+
+            Assert.Equal("0", _kwl.Parameters[512].RawValue());
         }
 
         [Fact]

@@ -131,10 +131,20 @@ namespace KwlInbetriebnahme.Model
             set;
         }
 
+        private ZpNewSelectedElementType _selectedElementType;
+
+        /// <summary>
+        /// Choosing an element starts the time editor at the time it shows, so OK without a change
+        /// keeps that time.
+        /// </summary>
         public ZpNewSelectedElementType SelectedElementType
         {
-            get;
-            set;
+            get => _selectedElementType;
+            set
+            {
+                _selectedElementType = value;
+                _selectedTime = SelectedTime;
+            }
         }
         
         /// <summary>

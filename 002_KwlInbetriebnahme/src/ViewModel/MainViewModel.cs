@@ -453,6 +453,8 @@ namespace KwlInbetriebnahme.ViewModel
                     }
                     else if (this.SelectedParameter.GetType() == typeof(ParameterString))
                         return true;
+                    else if (this.SelectedParameter.GetType() == typeof(ParameterBinary))
+                        return true;
                     else if (this.SelectedParameter.GetType() == typeof(ParameterInbetriebnahmeAbschluss))
                         return true;
                     else if (this.SelectedParameter.GetType() == typeof(ParameterFloatWithMinMaxDependency))
@@ -1874,7 +1876,9 @@ namespace KwlInbetriebnahme.ViewModel
                 {
                     if (this.SelectedParameter.GetType() == typeof(ParameterScheduleOldEdit))
                     {
-                        if (((ParameterScheduleOldEdit)this.SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES)
+                        if (((ParameterScheduleOldEdit)params_).ViewState == ZpViewState_e.ZP_VIEW_STATE_EDIT_SINGLE_VALUE)
+                            ((ParameterScheduleOldEdit)params_).ViewState = ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES;
+                        else if (((ParameterScheduleOldEdit)this.SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES)
                             ((ParameterScheduleOldEdit)this.SelectedParameter).ClearSelection();
                         else if (((ParameterScheduleOldEdit)this.SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_SHOW_PLOT)
                         {
@@ -1892,7 +1896,9 @@ namespace KwlInbetriebnahme.ViewModel
                     }
                     else if (this.SelectedParameter.GetType() == typeof(ParameterScheduleNewEdit))
                     {
-                        if (((ParameterScheduleNewEdit)this.SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES)
+                        if (((ParameterScheduleNewEdit)params_).ViewState == ZpViewState_e.ZP_VIEW_STATE_EDIT_SINGLE_VALUE)
+                            ((ParameterScheduleNewEdit)params_).ViewState = ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES;
+                        else if (((ParameterScheduleNewEdit)this.SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES)
                             ((ParameterScheduleNewEdit)this.SelectedParameter).ClearSelection();
                         else if (((ParameterScheduleNewEdit)this.SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_SHOW_PLOT)
                         {
@@ -1907,7 +1913,9 @@ namespace KwlInbetriebnahme.ViewModel
                     }
                     else if (this.SelectedParameter.GetType() == typeof(ParameterScheduleOldZoneEdit))
                     {
-                        if (((ParameterScheduleOldZoneEdit)this.SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES)
+                        if (((ParameterScheduleOldZoneEdit)params_).ViewState == ZpViewState_e.ZP_VIEW_STATE_EDIT_SINGLE_VALUE)
+                            ((ParameterScheduleOldZoneEdit)params_).ViewState = ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES;
+                        else if (((ParameterScheduleOldZoneEdit)this.SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES)
                             ((ParameterScheduleOldZoneEdit)this.SelectedParameter).ClearSelection();
                         else if (((ParameterScheduleOldZoneEdit)this.SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_SHOW_PLOT)
                         {
@@ -1922,7 +1930,9 @@ namespace KwlInbetriebnahme.ViewModel
                     }
                     else if (this.SelectedParameter.GetType() == typeof(ParameterScheduleNewZoneEdit))
                     {
-                        if (((ParameterScheduleNewZoneEdit)this.SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES)
+                        if (((ParameterScheduleNewZoneEdit)params_).ViewState == ZpViewState_e.ZP_VIEW_STATE_EDIT_SINGLE_VALUE)
+                            ((ParameterScheduleNewZoneEdit)params_).ViewState = ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES;
+                        else if (((ParameterScheduleNewZoneEdit)this.SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_EDIT_VALUES)
                             ((ParameterScheduleNewZoneEdit)this.SelectedParameter).ClearSelection();
                         else if (((ParameterScheduleNewZoneEdit)this.SelectedParameter).ViewState == ZpViewState_e.ZP_VIEW_STATE_SHOW_PLOT)
                         {
@@ -2008,15 +2018,13 @@ namespace KwlInbetriebnahme.ViewModel
             }
             else if (cmd.Equals("Home"))
             {
-                // Home assumes SelectedParameter is not null, so GetType() throws if Home is
-                // invoked with nothing selected.
-                if (this.SelectedParameter.GetType() == typeof(ParameterScheduleOldEdit))
+                if (this.SelectedParameter?.GetType() == typeof(ParameterScheduleOldEdit))
                     ((ParameterScheduleOldEdit)this.SelectedParameter).ClearSelection();
-                else if (this.SelectedParameter.GetType() == typeof(ParameterScheduleNewEdit))
+                else if (this.SelectedParameter?.GetType() == typeof(ParameterScheduleNewEdit))
                     ((ParameterScheduleNewEdit)this.SelectedParameter).ClearSelection();
-                else if (this.SelectedParameter.GetType() == typeof(ParameterScheduleOldZoneEdit))
+                else if (this.SelectedParameter?.GetType() == typeof(ParameterScheduleOldZoneEdit))
                     ((ParameterScheduleOldZoneEdit)this.SelectedParameter).ClearSelection();
-                else if (this.SelectedParameter.GetType() == typeof(ParameterScheduleNewZoneEdit))
+                else if (this.SelectedParameter?.GetType() == typeof(ParameterScheduleNewZoneEdit))
                     ((ParameterScheduleNewZoneEdit)this.SelectedParameter).ClearSelection();
 
                 if (ParameterToExitFirst != null)
