@@ -1,13 +1,14 @@
 namespace KwlInbetriebnahme.Tests
 {
     using System;
+    using System.Linq;
     using KwlInbetriebnahme.Model;
     using Xunit;
 
     public class ZeitprogrammEditTests
     {
         [Fact]
-        public void OkOhneAenderungImZeiteditorBehaeltDieGezeigteZeit()
+        public void OkOhneAenderungImZeitOderStufeneditorBehaeltDenGezeigtenWert()
         {
             // a time typed for segment 1 (08:30), then the editor of segment 2 opened (06:00) and left with OK
             var alt = new ZeitprogrammOldEdit();
@@ -30,6 +31,37 @@ namespace KwlInbetriebnahme.Tests
             neu.SetzeZeitImZeitprogramm();
 
             Assert.Equal(96, neu.Tag.Segment[5].StartZeit);
+
+            // level editor of segment 3 (level 1) left with OK: first with nothing chosen before, then after level 3 was chosen for segment 2
+            // the picker's list as the Fill methods key it (they read their texts from the WPF application)
+            var stufen = Enumerable.Range(0, 12).Select(i => new ParameterValueState { Key = i.ToString() }).ToList();
+            alt.ParameterStates = stufen;
+            alt.Tag.Segment[2].Luftstufe = 1;
+            alt.SelectedElementType = ZpOldSelectedElementType.LuftstufeSeg3;
+            alt.SetzeLuftstufeImZeitprogramm();
+            alt.SelectedElementType = ZpOldSelectedElementType.LuftstufeSeg2;
+            alt.SelectedParameterState = alt.ParameterStates.Find(x => x.Key == "3");
+            alt.SetzeLuftstufeImZeitprogramm();
+            alt.SelectedElementType = ZpOldSelectedElementType.LuftstufeSeg3;
+
+            alt.SetzeLuftstufeImZeitprogramm();
+
+            Assert.Equal(3, alt.Tag.Segment[1].Luftstufe);
+            Assert.Equal(1, alt.Tag.Segment[2].Luftstufe);
+
+            neu.ParameterStates = stufen;
+            neu.Tag.Segment[2].ZpModus = 1;
+            neu.SelectedElementType = ZpNewSelectedElementType.ZpModusSeg3;
+            neu.SetzeModusImZeitprogramm();
+            neu.SelectedElementType = ZpNewSelectedElementType.ZpModusSeg2;
+            neu.SelectedParameterState = neu.ParameterStates.Find(x => x.Key == "3");
+            neu.SetzeModusImZeitprogramm();
+            neu.SelectedElementType = ZpNewSelectedElementType.ZpModusSeg3;
+
+            neu.SetzeModusImZeitprogramm();
+
+            Assert.Equal(3, neu.Tag.Segment[1].ZpModus);
+            Assert.Equal(1, neu.Tag.Segment[2].ZpModus);
         }
     }
 }

@@ -23,7 +23,8 @@ namespace KwlInbetriebnahme.Model
         }
 
         /// <summary>
-        /// Holds the picker's last choice. Only SetzeModusImZeitprogramm reads it.
+        /// Holds the picker's choice. Choosing an element starts it at the entry the picker shows.
+        /// Only SetzeModusImZeitprogramm reads it.
         /// </summary>
         private ParameterValueState _selectedParameterState;                
 
@@ -63,9 +64,10 @@ namespace KwlInbetriebnahme.Model
         }
 
         /// <summary>
-        /// Writes the picker's choice into the selected segment. SelectedParameterState must have
-        /// been set first, or reading its Key throws. A Key that is not a number leaves the segment
-        /// unchanged, and so does a start time element type.
+        /// Writes the picker's choice into the selected segment, or the shown entry if nothing was
+        /// chosen. If the stored mode has no entry in the list, that choice is null and reading its
+        /// Key throws. A Key that is not a number leaves the segment unchanged, and so does a
+        /// start time element type.
         /// </summary>
         public void SetzeModusImZeitprogramm()
         {
@@ -134,8 +136,8 @@ namespace KwlInbetriebnahme.Model
         private ZpNewSelectedElementType _selectedElementType;
 
         /// <summary>
-        /// Choosing an element starts the time editor at the time it shows, so OK without a change
-        /// keeps that time.
+        /// Choosing an element starts the time and mode editors at the value they show, so OK
+        /// without a change keeps that value.
         /// </summary>
         public ZpNewSelectedElementType SelectedElementType
         {
@@ -144,6 +146,7 @@ namespace KwlInbetriebnahme.Model
             {
                 _selectedElementType = value;
                 _selectedTime = SelectedTime;
+                _selectedParameterState = SelectedParameterState;
             }
         }
         

@@ -23,7 +23,8 @@ namespace KwlInbetriebnahme.Model
         }
 
         /// <summary>
-        /// Holds the picker's last choice. Only SetzeLuftstufeImZeitprogramm reads it.
+        /// Holds the picker's choice. Choosing an element starts it at the entry the picker shows.
+        /// Only SetzeLuftstufeImZeitprogramm reads it.
         /// </summary>
         private ParameterValueState _selectedParameterState;                
 
@@ -57,9 +58,10 @@ namespace KwlInbetriebnahme.Model
         }
 
         /// <summary>
-        /// Writes the picker's choice into the selected segment. SelectedParameterState must have
-        /// been set first, or reading its Key throws. A Key that is not a number leaves the segment
-        /// unchanged, and so does a time element type.
+        /// Writes the picker's choice into the selected segment, or the shown entry if nothing was
+        /// chosen. If the stored mode has no entry in the list, that choice is null and reading its
+        /// Key throws. A Key that is not a number leaves the segment unchanged, and so does a
+        /// time element type.
         /// </summary>
         public void SetzeLuftstufeImZeitprogramm()
         {
@@ -123,8 +125,8 @@ namespace KwlInbetriebnahme.Model
         private ZpOldSelectedElementType _selectedElementType;
 
         /// <summary>
-        /// Choosing an element starts the time editor at the time it shows, so OK without a change
-        /// keeps that time.
+        /// Choosing an element starts the time and mode editors at the value they show, so OK
+        /// without a change keeps that value.
         /// </summary>
         public ZpOldSelectedElementType SelectedElementType
         {
@@ -133,6 +135,7 @@ namespace KwlInbetriebnahme.Model
             {
                 _selectedElementType = value;
                 _selectedTime = SelectedTime;
+                _selectedParameterState = SelectedParameterState;
             }
         }
         
