@@ -1,7 +1,9 @@
 namespace KwlInbetriebnahme.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
+    using HERMES.Interface;
     using KwlInbetriebnahme.Model;
     using Xunit;
 
@@ -62,6 +64,17 @@ namespace KwlInbetriebnahme.Tests
 
             Assert.Equal(3, neu.Tag.Segment[1].ZpModus);
             Assert.Equal(1, neu.Tag.Segment[2].ZpModus);
+        }
+
+        [Fact]
+        public void FehlerBeimSchreibenDesZeitprogrammsErreichtDenAufrufer()
+        {
+            // a unit whose schedule (549) can't be read: the edit and copy writes must not pass for done
+            var ohneZeitprogramm = new Device();
+
+            Assert.Throws<KeyNotFoundException>(() => new ParameterScheduleOldEdit { Identifier = "Winter", StoreZp = new ZeitprogrammOldEdit() }.WriteToDevice(ohneZeitprogramm));
+            Assert.Throws<KeyNotFoundException>(() => new ParameterScheduleNewEdit { Identifier = "Regelzeitprogramm", StoreZp = new ZeitprogrammNewEdit() }.WriteToDevice(ohneZeitprogramm));
+            Assert.Throws<KeyNotFoundException>(() => new ParameterScheduleNewCopy { Identifier = "Regelzeitprogramm", StoreZp = new ZeitprogrammNewEdit() }.WriteToDevice(ohneZeitprogramm));
         }
     }
 }

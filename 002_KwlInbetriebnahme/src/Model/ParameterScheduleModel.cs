@@ -186,60 +186,56 @@ namespace KwlInbetriebnahme.Model
                 i = 1;
 
             uint[] readValue = new uint[1];
-            try
+            readValue = dev.Parameters[549].ReadFromDevice<uint>();
+            // Nothing is written when the device returns no data.
+            if (readValue.Length == 0)
+                return;
+
+            byte[] storageBytes = new byte[readValue.Length * sizeof(uint)];
+            Buffer.BlockCopy(readValue, 0, storageBytes, 0, storageBytes.Length);
+
+            for (uint u = 0; u < storageBytes.Length; u++)
             {
-                readValue = dev.Parameters[549].ReadFromDevice<uint>();
-                // Nothing is written when the device returns no data.
-                if (readValue.Length == 0)
-                    return;
+                // Example: u = 14 gives segment (7 % 6) = 1 and day (14 / 12) % 7 = 1.
+                uint time = (u / 2) % 6;
+                uint day = ((u / 12) % 7);
+                uint season = (u / (((uint)storageBytes.Length) / 2));
 
-                byte[] storageBytes = new byte[readValue.Length * sizeof(uint)];
-                Buffer.BlockCopy(readValue, 0, storageBytes, 0, storageBytes.Length);
+                storeZP.ZpType[season].Tag[day].Segment[time].StartZeit = storageBytes[u];
+                storeZP.ZpType[season].Tag[day].Segment[time].ZpModus = storageBytes[u + 1];
 
-                for (uint u = 0; u < storageBytes.Length; u++)
+                // Together with the loop's u++, this advances u by 2, one segment per pass.
+                u++;
+            }
+
+            // Index z follows the same 0..13 scheme as AuswahlZielTageBoolean: z / 7 selects
+            // the schedule type and z % 7 the day.
+            for (int z = 0; z < StoreZp.AuswahlTargetTage.Length; z++)
+            {
+                if (StoreZp.AuswahlTargetTage[z])
                 {
-                    // Example: u = 14 gives segment (7 % 6) = 1 and day (14 / 12) % 7 = 1.
-                    uint time = (u / 2) % 6;
-                    uint day = ((u / 12) % 7);
-                    uint season = (u / (((uint)storageBytes.Length) / 2));
-
-                    storeZP.ZpType[season].Tag[day].Segment[time].StartZeit = storageBytes[u];
-                    storeZP.ZpType[season].Tag[day].Segment[time].ZpModus = storageBytes[u + 1];
-
-                    // Together with the loop's u++, this advances u by 2, one segment per pass.
-                    u++;
-                }
-
-                // Index z follows the same 0..13 scheme as AuswahlZielTageBoolean: z / 7 selects
-                // the schedule type and z % 7 the day.
-                for (int z = 0; z < StoreZp.AuswahlTargetTage.Length; z++)
-                {
-                    if (StoreZp.AuswahlTargetTage[z])
+                    for (int q = 0; q < 6; q++)
                     {
-                        for (int q = 0; q < 6; q++)
-                        {
-                            storeZP.ZpType[z / 7].Tag[z % 7].Segment[q].StartZeit = StoreZp.Tag.Segment[q].StartZeit;
-                            storeZP.ZpType[z / 7].Tag[z % 7].Segment[q].ZpModus = StoreZp.Tag.Segment[q].ZpModus;
-                        }
+                        storeZP.ZpType[z / 7].Tag[z % 7].Segment[q].StartZeit = StoreZp.Tag.Segment[q].StartZeit;
+                        storeZP.ZpType[z / 7].Tag[z % 7].Segment[q].ZpModus = StoreZp.Tag.Segment[q].ZpModus;
                     }
                 }
-
-                for (uint u = 0; u < storageBytes.Length; u++)
-                {
-                    uint time = (u / 2)%6;
-                    uint day = ((u / 12) % 7);
-                    uint season = (u / (((uint)storageBytes.Length) / 2));
-
-                    storageBytes[u] = storeZP.ZpType[season].Tag[day].Segment[time].StartZeit;
-                    storageBytes[u + 1] = storeZP.ZpType[season].Tag[day].Segment[time].ZpModus;
-
-                    u++;
-                }
-
-                Buffer.BlockCopy(storageBytes, 0, readValue, 0, storageBytes.Length);
-                dev.Parameters[549].WriteToDevice(readValue);
             }
-            catch{}
+
+            for (uint u = 0; u < storageBytes.Length; u++)
+            {
+                uint time = (u / 2)%6;
+                uint day = ((u / 12) % 7);
+                uint season = (u / (((uint)storageBytes.Length) / 2));
+
+                storageBytes[u] = storeZP.ZpType[season].Tag[day].Segment[time].StartZeit;
+                storageBytes[u + 1] = storeZP.ZpType[season].Tag[day].Segment[time].ZpModus;
+
+                u++;
+            }
+
+            Buffer.BlockCopy(storageBytes, 0, readValue, 0, storageBytes.Length);
+            dev.Parameters[549].WriteToDevice(readValue);
 
         }
     }

@@ -264,61 +264,53 @@ namespace KwlInbetriebnahme.Model
 
             // This placeholder is replaced by the device read below.
             uint[] bla = new uint[1];
-            try
+            // Any exception, whether from this read, the indexing or the write, goes to the
+            // caller.
+            bla = dev.Parameters[549].ReadFromDevice<uint>();
+            Byte[] testByteArray = new Byte[bla.Length * 4];
+            Buffer.BlockCopy(bla, 0, testByteArray, 0, testByteArray.Length);
+
+            // fill the write file struct with the original data
+            for (uint i = 0; i < testByteArray.Length; i++)
             {
-                // Any exception, whether from this read, the indexing or the write, is swallowed
-                // by the empty catch below. In that case the device is left as it was and the
-                // caller is not told.
-                bla = dev.Parameters[549].ReadFromDevice<uint>();
-                Byte[] testByteArray = new Byte[bla.Length * 4];
-                Buffer.BlockCopy(bla, 0, testByteArray, 0, testByteArray.Length);
+                uint segIndex = (uint)(((i / 2) % 6));
+                uint tagIndex = (uint)((i / 12) % 7);
+                uint zpIndex = (uint)((i) / (testByteArray.Length / 2));
+                writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].StartZeit = testByteArray[i];
+                writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].ZpModus = testByteArray[i + 1];
+                i++;
+            }
 
-                // fill the write file struct with the original data
-                for (uint i = 0; i < testByteArray.Length; i++)
+            // AuswahlTage is used as a day index into Tag, so its length must not exceed the
+            // seven days in ZpType. All selected days get the same six segments from
+            // StoreZp.Tag.
+            for (int i = 0; i < StoreZp.AuswahlTage.Length; i++)
+            {
+                if (StoreZp.AuswahlTage[i])
                 {
-                    uint segIndex = (uint)(((i / 2) % 6));
-                    uint tagIndex = (uint)((i / 12) % 7);
-                    uint zpIndex = (uint)((i) / (testByteArray.Length / 2));
-                    writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].StartZeit = testByteArray[i];
-                    writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].ZpModus = testByteArray[i + 1];
-                    i++;
-                }
-
-                // AuswahlTage is used as a day index into Tag, so its length must not exceed the
-                // seven days in ZpType. All selected days get the same six segments from
-                // StoreZp.Tag.
-                for (int i = 0; i < StoreZp.AuswahlTage.Length; i++)
-                {
-                    if (StoreZp.AuswahlTage[i])
+                    for (int j = 0; j < 6; j++)
                     {
-                        for (int j = 0; j < 6; j++)
-                        {
-                            writeFile.ZpType[index].Tag[i].Segment[j].StartZeit = StoreZp.Tag.Segment[j].StartZeit;
-                            writeFile.ZpType[index].Tag[i].Segment[j].ZpModus = StoreZp.Tag.Segment[j].ZpModus;
-                        }
+                        writeFile.ZpType[index].Tag[i].Segment[j].StartZeit = StoreZp.Tag.Segment[j].StartZeit;
+                        writeFile.ZpType[index].Tag[i].Segment[j].ZpModus = StoreZp.Tag.Segment[j].ZpModus;
                     }
                 }
-
-                // apply the modified values
-                for (uint i = 0; i < testByteArray.Length; i++)
-                {
-                    uint segIndex = (uint)(((i / 2) % 6));
-                    uint tagIndex = (uint)((i / 12) % 7);
-                    uint zpIndex = (uint)((i) / (testByteArray.Length / 2));
-                    testByteArray[i] = writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].StartZeit;
-                    testByteArray[i + 1] = writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].ZpModus;
-                    i++;
-                }
-                // This copies the edited bytes back into the same uint array, keeping the block
-                // length, so the device gets exactly as many words as it returned.
-                Buffer.BlockCopy(testByteArray, 0, bla, 0, testByteArray.Length);
-                // Write the thing to the device
-                dev.Parameters[549].WriteToDevice(bla);
             }
-            catch
+
+            // apply the modified values
+            for (uint i = 0; i < testByteArray.Length; i++)
             {
-
+                uint segIndex = (uint)(((i / 2) % 6));
+                uint tagIndex = (uint)((i / 12) % 7);
+                uint zpIndex = (uint)((i) / (testByteArray.Length / 2));
+                testByteArray[i] = writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].StartZeit;
+                testByteArray[i + 1] = writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].ZpModus;
+                i++;
             }
+            // This copies the edited bytes back into the same uint array, keeping the block
+            // length, so the device gets exactly as many words as it returned.
+            Buffer.BlockCopy(testByteArray, 0, bla, 0, testByteArray.Length);
+            // Write the thing to the device
+            dev.Parameters[549].WriteToDevice(bla);
         }
 
         public void CreateGraphDataFromSchedule(ZeitprogrammNewTag Tag)

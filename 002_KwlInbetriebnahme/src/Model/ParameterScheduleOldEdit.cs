@@ -236,61 +236,56 @@ namespace KwlInbetriebnahme.Model
 
 
             
-            try
-            {
-                // Reads the whole table first so days and the other season not being edited are
-                // written back unchanged.
-                data = dev.Parameters[549].ReadFromDevice<uint>();
-                byte[] readData = new byte[data.Length * 4];
-                Buffer.BlockCopy(data, 0, readData, 0, (int)readData.Length);
-                // Fewer than 3 bytes cannot hold a segment, so nothing is written.
-                if (readData.Length<3) return;
+            // Reads the whole table first so days and the other season not being edited are
+            // written back unchanged.
+            data = dev.Parameters[549].ReadFromDevice<uint>();
+            byte[] readData = new byte[data.Length * 4];
+            Buffer.BlockCopy(data, 0, readData, 0, (int)readData.Length);
+            // Fewer than 3 bytes cannot hold a segment, so nothing is written.
+            if (readData.Length<3) return;
 
-                for (uint i = 0; i < readData.Length; i++)
+            for (uint i = 0; i < readData.Length; i++)
+            {
+                uint Segment = (i / 3) % 4;
+                uint Tag = (i / 12) % 7;
+                uint Season = (i / (((uint)readData.Length) / 2));
+                tmpZp.Jahreszeit[Season].Tag[Tag].Segment[Segment].StartZeit = readData[i];
+                tmpZp.Jahreszeit[Season].Tag[Tag].Segment[Segment].EndZeit = readData[i + 1];
+                tmpZp.Jahreszeit[Season].Tag[Tag].Segment[Segment].Luftstufe = readData[i + 2];
+                i = i + 2;
+            }
+            if (StoreZp == null)
+                return;
+            // The edited day is copied to every selected day of the current season, all four
+            // segments.
+            for (int n = 0; n < StoreZp.AuswahlTage.Length; n++)
+            {
+                if (StoreZp.AuswahlTage[n] == true)
                 {
-                    uint Segment = (i / 3) % 4;
-                    uint Tag = (i / 12) % 7;
-                    uint Season = (i / (((uint)readData.Length) / 2));
-                    tmpZp.Jahreszeit[Season].Tag[Tag].Segment[Segment].StartZeit = readData[i];
-                    tmpZp.Jahreszeit[Season].Tag[Tag].Segment[Segment].EndZeit = readData[i + 1];
-                    tmpZp.Jahreszeit[Season].Tag[Tag].Segment[Segment].Luftstufe = readData[i + 2];
-                    i = i + 2;
-                }
-                if (StoreZp == null)
-                    return;
-                // The edited day is copied to every selected day of the current season, all four
-                // segments.
-                for (int n = 0; n < StoreZp.AuswahlTage.Length; n++)
-                {
-                    if (StoreZp.AuswahlTage[n] == true)
+                    for (int j = 0; j < 4; j++)
                     {
-                        for (int j = 0; j < 4; j++)
-                        {
-                            tmpZp.Jahreszeit[High].Tag[n].Segment[j].StartZeit = StoreZp.Tag.Segment[j].StartZeit;
-                            tmpZp.Jahreszeit[High].Tag[n].Segment[j].EndZeit = StoreZp.Tag.Segment[j].EndZeit;
-                            tmpZp.Jahreszeit[High].Tag[n].Segment[j].Luftstufe = StoreZp.Tag.Segment[j].Luftstufe;
-                        }
+                        tmpZp.Jahreszeit[High].Tag[n].Segment[j].StartZeit = StoreZp.Tag.Segment[j].StartZeit;
+                        tmpZp.Jahreszeit[High].Tag[n].Segment[j].EndZeit = StoreZp.Tag.Segment[j].EndZeit;
+                        tmpZp.Jahreszeit[High].Tag[n].Segment[j].Luftstufe = StoreZp.Tag.Segment[j].Luftstufe;
                     }
                 }
-
-                // Packs the merged table back in the same order it was read.
-                for (uint i = 0; i < readData.Length; i++)
-                {
-                    uint Segment = (i / 3) % 4;
-                    uint Tag = (i / 12) % 7;
-                    uint Season = (i / (((uint)readData.Length) / 2));
-                    readData[i] = tmpZp.Jahreszeit[Season].Tag[Tag].Segment[Segment].StartZeit;
-                    readData[i + 1]= tmpZp.Jahreszeit[Season].Tag[Tag].Segment[Segment].EndZeit;
-                    readData[i + 2] = tmpZp.Jahreszeit[Season].Tag[Tag].Segment[Segment].Luftstufe;
-                    i = i + 2;
-                }
-                // Copies the bytes back into the original uint array so the written size matches
-                // what was read.
-                Buffer.BlockCopy(readData, 0, data, 0, (int)readData.Length);
-                dev.Parameters[549].WriteToDevice<uint>(data);
             }
-            catch
-            { }
+
+            // Packs the merged table back in the same order it was read.
+            for (uint i = 0; i < readData.Length; i++)
+            {
+                uint Segment = (i / 3) % 4;
+                uint Tag = (i / 12) % 7;
+                uint Season = (i / (((uint)readData.Length) / 2));
+                readData[i] = tmpZp.Jahreszeit[Season].Tag[Tag].Segment[Segment].StartZeit;
+                readData[i + 1]= tmpZp.Jahreszeit[Season].Tag[Tag].Segment[Segment].EndZeit;
+                readData[i + 2] = tmpZp.Jahreszeit[Season].Tag[Tag].Segment[Segment].Luftstufe;
+                i = i + 2;
+            }
+            // Copies the bytes back into the original uint array so the written size matches
+            // what was read.
+            Buffer.BlockCopy(readData, 0, data, 0, (int)readData.Length);
+            dev.Parameters[549].WriteToDevice<uint>(data);
 
         }
 
