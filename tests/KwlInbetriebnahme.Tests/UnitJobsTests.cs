@@ -27,6 +27,24 @@ namespace KwlInbetriebnahme.Tests
             _model.Initialize(_schnittstelle, _kwl);
         }
 
+        // a list entry that counts the poll's reads
+        private class LeseZaehler : ParameterFloat
+        {
+            internal volatile int Anzahl;
+
+            internal LeseZaehler()
+            {
+                VisibilityDependency = new List<ParameterVisibilityDependency>();
+                EnabledDependency = new List<ParameterVisibilityDependency>();
+                EnabledStyleDependency = new List<ParameterVisibilityDependency>();
+            }
+
+            public override void ReadFromDevice(Device dev, ParameterCrawler crawler)
+            {
+                Anzahl++;
+            }
+        }
+
         private byte[] Zeitprogramm()
         {
             uint[] worte = _kwl.Parameters[549].ReadFromDevice<uint>();
@@ -87,11 +105,20 @@ namespace KwlInbetriebnahme.Tests
                 _kwl.Parameters[w.ParameterId].WriteToDevice(w.Werkseinstellungen + 1, w.ParameterSubId);
             }
             var zustaende = new List<FactorySettingsUpdateState>();
-            _model.OnFactoryDatasetUploadProgressChange = (s, e) => zustaende.Add(((FactorySettingsUpdateProgress)s).State);
+            var gelesen = new LeseZaehler();
+            _model.CompleteParameterList.Add(gelesen);
+            int gelesenBeimStart = -1;
+            _model.OnFactoryDatasetUploadProgressChange = (s, e) =>
+            {
+                zustaende.Add(((FactorySettingsUpdateProgress)s).State);
+                if (gelesenBeimStart < 0) gelesenBeimStart = gelesen.Anzahl;
+            };
             _model.OnDeviceConnectionLost = (s, e) => { };
 
             Assert.True(_model.UploadFactorySettings(daten, serie));
 
+            // the poll (every 500 ms) read nothing while the upload ran
+            Assert.Equal(gelesenBeimStart, gelesen.Anzahl);
             Assert.Equal(new[] { FactorySettingsUpdateState.UPLOADING_DATA, FactorySettingsUpdateState.SAVING_SETTINGS,
                 FactorySettingsUpdateState.RESTORING_DEFAULT, FactorySettingsUpdateState.RESTARTING_DEVICE }, zustaende.Distinct().ToArray());
             Assert.Empty(_schnittstelle.Devices);

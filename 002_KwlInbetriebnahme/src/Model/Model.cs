@@ -22,6 +22,8 @@ namespace KwlInbetriebnahme.Model
 		HERMESParaInterface ParaInterface;
 		HERMES.Interface.Device Device;
 		System.Timers.Timer UpdateProcessDataTimer;
+		// Held by a poll pass and by the factory upload, so neither uses the device while the other does.
+		readonly object DeviceLock = new object();
 
 		[XmlIgnore]
 		private ParameterCrawler ParaCrawler;
@@ -109,61 +111,64 @@ namespace KwlInbetriebnahme.Model
 		/// </summary>
 		private void UpdateProcessDataTimer_Elapsed(object sender, ElapsedEventArgs e)
 		{
-			if (this.Device != null)
+			lock (DeviceLock)
 			{
-				String name = "";
-				// An exception shows a message box and the timer still restarts below. A fault
-				// that repeats will pop up a box on every pass.
-				try
+				if (this.Device != null)
 				{
-					ParaCrawler.ParameterCrawlerDoWork();
-					foreach(ParameterBase pb in CompleteParameterList)
+					String name = "";
+					// An exception shows a message box and the timer still restarts below. A fault
+					// that repeats will pop up a box on every pass.
+					try
 					{
-						name = pb.Name;
-						pb.ReadFromDevice(this.Device, this.ParaCrawler);
-
-						object value = pb.GetProperty("IsOkButtonVisible");
-						// All dependencies must hold, because the results are ANDed. An empty
-						// dependency list leaves the element visible, and the same applies to
-						// enabled and enabled style.
-						bool isVisible = true;
-						foreach (ParameterVisibilityDependency visDependency in pb.VisibilityDependency)
+						ParaCrawler.ParameterCrawlerDoWork();
+						foreach(ParameterBase pb in CompleteParameterList)
 						{
-							visDependency.CheckDependency(ParaCrawler, this.Device, IsService, IsOem);
-							isVisible &= visDependency.GetDependencyInfo();
-						}
-						pb.IsElementVisible = isVisible;
+							name = pb.Name;
+							pb.ReadFromDevice(this.Device, this.ParaCrawler);
 
-						bool enabled = true;
-						foreach (ParameterVisibilityDependency enableDependency in pb.EnabledDependency)
-						{
-							enableDependency.CheckDependency(ParaCrawler, this.Device, IsService, IsOem);
-							enabled &= enableDependency.GetDependencyInfo();
-						}
-						pb.IsElementEnabled = enabled;
+							object value = pb.GetProperty("IsOkButtonVisible");
+							// All dependencies must hold, because the results are ANDed. An empty
+							// dependency list leaves the element visible, and the same applies to
+							// enabled and enabled style.
+							bool isVisible = true;
+							foreach (ParameterVisibilityDependency visDependency in pb.VisibilityDependency)
+							{
+								visDependency.CheckDependency(ParaCrawler, this.Device, IsService, IsOem);
+								isVisible &= visDependency.GetDependencyInfo();
+							}
+							pb.IsElementVisible = isVisible;
 
-						bool enabledStyle = true;
-						foreach (ParameterVisibilityDependency enableStyleDependency in pb.EnabledStyleDependency)
-						{
-							enableStyleDependency.CheckDependency(ParaCrawler, this.Device, IsService, IsOem);
-							enabledStyle &= enableStyleDependency.GetDependencyInfo();
+							bool enabled = true;
+							foreach (ParameterVisibilityDependency enableDependency in pb.EnabledDependency)
+							{
+								enableDependency.CheckDependency(ParaCrawler, this.Device, IsService, IsOem);
+								enabled &= enableDependency.GetDependencyInfo();
+							}
+							pb.IsElementEnabled = enabled;
+
+							bool enabledStyle = true;
+							foreach (ParameterVisibilityDependency enableStyleDependency in pb.EnabledStyleDependency)
+							{
+								enableStyleDependency.CheckDependency(ParaCrawler, this.Device, IsService, IsOem);
+								enabledStyle &= enableStyleDependency.GetDependencyInfo();
+							}
+							pb.IsElementEnabledStyle = enabledStyle;
 						}
-						pb.IsElementEnabledStyle = enabledStyle;
+					}
+					catch(Exception ex)
+					{
+						MessageBox.Show(ex.ToString());
 					}
 				}
-				catch(Exception ex)
+				else
 				{
-					MessageBox.Show(ex.ToString());
+					//Verbindung ist abgerissen
+					this.OnDeviceConnectionLost.Invoke(this, EventArgs.Empty);
+					this.UpdateProcessDataTimer.Stop();
+					return;
 				}
+				UpdateProcessDataTimer.Start();
 			}
-			else
-			{
-				//Verbindung ist abgerissen
-				this.OnDeviceConnectionLost.Invoke(this, EventArgs.Empty);
-				this.UpdateProcessDataTimer.Stop();
-				return;
-			}
-			UpdateProcessDataTimer.Start();
 		}
 
 		public void WriteParameterToDevice(EditableParameterBase para)
@@ -211,146 +216,149 @@ namespace KwlInbetriebnahme.Model
 
 		public bool UploadFactorySettings(KwlDataset.ExportDataStructure Data, String Serial)
 		{
-			FactorySettingsUpdateProgress progress = new FactorySettingsUpdateProgress();
-
-			// Despite its name, err stays true only if every parameter lookup succeeded. It is not
-			// an error flag.
-			bool err = true;
-			ushort datacnt = 0;
-
-			HERMES.Interface.Parameter p_msk_ctrl;
-			err &= this.Device.Parameters.TryGetValue(2003, out p_msk_ctrl);
-
-			HERMES.Interface.Parameter p_array_data_cnt;
-			err &= this.Device.Parameters.TryGetValue(2004, out p_array_data_cnt);
-
-			HERMES.Interface.Parameter p_pid;
-			err &= this.Device.Parameters.TryGetValue(2000, out p_pid);
-
-			HERMES.Interface.Parameter p_psubid;
-			err &= this.Device.Parameters.TryGetValue(2001, out p_psubid);
-
-			HERMES.Interface.Parameter p_setting;
-			err &= this.Device.Parameters.TryGetValue(2002, out p_setting);
-
-			HERMES.Interface.Parameter p_command;
-			err &= this.Device.Parameters.TryGetValue(4, out p_command);
-
-			HERMES.Interface.Parameter p_serial;
-			err &= this.Device.Parameters.TryGetValue(94, out p_serial);
-
-			// Raised before any check, so OnFactoryDatasetUploadProgressChange must have a handler
-			// or this call throws.
-			OnFactoryDatasetUploadProgressChange.Invoke(progress, EventArgs.Empty);
-
-			if (err == true)
+			lock (DeviceLock)
 			{
-				// clear array
-				byte array_size = p_array_data_cnt.ReadFromDevice<byte>(0);
-				// The dataset must fit in the device array. For example, an array size of 200 with
-				// 201 entries returns false before anything is written.
-				if (array_size < Data.ParameterData.Count)
+				FactorySettingsUpdateProgress progress = new FactorySettingsUpdateProgress();
+
+				// Despite its name, err stays true only if every parameter lookup succeeded. It is not
+				// an error flag.
+				bool err = true;
+				ushort datacnt = 0;
+
+				HERMES.Interface.Parameter p_msk_ctrl;
+				err &= this.Device.Parameters.TryGetValue(2003, out p_msk_ctrl);
+
+				HERMES.Interface.Parameter p_array_data_cnt;
+				err &= this.Device.Parameters.TryGetValue(2004, out p_array_data_cnt);
+
+				HERMES.Interface.Parameter p_pid;
+				err &= this.Device.Parameters.TryGetValue(2000, out p_pid);
+
+				HERMES.Interface.Parameter p_psubid;
+				err &= this.Device.Parameters.TryGetValue(2001, out p_psubid);
+
+				HERMES.Interface.Parameter p_setting;
+				err &= this.Device.Parameters.TryGetValue(2002, out p_setting);
+
+				HERMES.Interface.Parameter p_command;
+				err &= this.Device.Parameters.TryGetValue(4, out p_command);
+
+				HERMES.Interface.Parameter p_serial;
+				err &= this.Device.Parameters.TryGetValue(94, out p_serial);
+
+				// Raised before any check, so OnFactoryDatasetUploadProgressChange must have a handler
+				// or this call throws.
+				OnFactoryDatasetUploadProgressChange.Invoke(progress, EventArgs.Empty);
+
+				if (err == true)
+				{
+					// clear array
+					byte array_size = p_array_data_cnt.ReadFromDevice<byte>(0);
+					// The dataset must fit in the device array. For example, an array size of 200 with
+					// 201 entries returns false before anything is written.
+					if (array_size < Data.ParameterData.Count)
+					{
+						return false;
+					}
+					progress.Progress.Maximum = Data.ParameterData.Count;
+					progress.State = FactorySettingsUpdateState.UPLOADING_DATA;
+					OnFactoryDatasetUploadProgressChange.Invoke(progress, EventArgs.Empty);
+					// Mask control is set to 1 before the arrays are written and reset to 0 after
+					// them, so all array writes stay within that window.
+					p_msk_ctrl.WriteToDevice((byte)1);
+					// Writing zero-filled arrays of the full device size clears entries left over from
+					// a previous, larger dataset before the new ones are written by index.
+					p_pid.WriteToDevice(new ushort[array_size]);
+					p_psubid.WriteToDevice(new ushort[array_size]);
+					p_setting.WriteToDevice(new uint[array_size]);
+					foreach (KwlDataset.ExportParameterData Element in Data.ParameterData)
+					{
+						p_pid.WriteToDevice(Element.ParameterId, datacnt);
+						p_psubid.WriteToDevice(Element.ParameterSubId, datacnt);
+						p_setting.WriteToDevice(Element.Werkseinstellungen, datacnt);
+						datacnt++;
+						progress.Progress.Value++;
+						OnFactoryDatasetUploadProgressChange.Invoke(progress, EventArgs.Empty);
+						// Pauses 150 ms per entry, so 200 entries take at least 30 s.
+						Thread.Sleep(150);
+					}
+
+					p_msk_ctrl.WriteToDevice((byte)0x0000);
+					p_serial.WriteToDevice(Serial, 0);
+
+					// Each wait loop reads the command parameter until it shows "0". With retry
+					// starting at 10, the post-decrement allows up to 11 reads, about 22 s at 2 s
+					// each, or 44 s for the last loop. Running out of retries does not abort, and the
+					// method still returns true.
+					int retry = 10;
+					progress.State = FactorySettingsUpdateState.SAVING_SETTINGS;
+					OnFactoryDatasetUploadProgressChange.Invoke(progress, EventArgs.Empty);
+					p_command.WriteToDevice((uint)12345);
+					do
+					{
+						p_command.ReadFromDevice();
+						System.Threading.Thread.Sleep(2000);
+					} while (p_command.RawValue(0) != "0" && retry-- > 0);
+
+					progress.State = FactorySettingsUpdateState.RESTORING_DEFAULT;
+					OnFactoryDatasetUploadProgressChange.Invoke(progress, EventArgs.Empty);
+					p_command.WriteToDevice((uint)21930);
+					Thread.Sleep(1000);
+					p_command.WriteToDevice((uint)43605);
+					retry = 10;
+					do
+					{
+						p_command.ReadFromDevice();
+						System.Threading.Thread.Sleep(2000);
+					} while (p_command.RawValue(0) != "0" && retry-- > 0);
+
+					p_command.WriteToDevice((uint)1);
+					retry = 10;
+					do
+					{
+						p_command.ReadFromDevice();
+						System.Threading.Thread.Sleep(2000);
+					} while (p_command.RawValue(0) != "0" && retry-- > 0);
+
+					p_command.WriteToDevice((uint)0x0002);
+					retry = 10;
+					do
+					{
+						p_command.ReadFromDevice();
+						System.Threading.Thread.Sleep(4000);
+					} while (p_command.RawValue(0) != "0" && retry-- > 0);
+
+				}
+				else
 				{
 					return false;
 				}
-				progress.Progress.Maximum = Data.ParameterData.Count;
-				progress.State = FactorySettingsUpdateState.UPLOADING_DATA;
+
+				progress.State = FactorySettingsUpdateState.RESTARTING_DEVICE;
 				OnFactoryDatasetUploadProgressChange.Invoke(progress, EventArgs.Empty);
-				// Mask control is set to 1 before the arrays are written and reset to 0 after
-				// them, so all array writes stay within that window.
-				p_msk_ctrl.WriteToDevice((byte)1);
-				// Writing zero-filled arrays of the full device size clears entries left over from
-				// a previous, larger dataset before the new ones are written by index.
-				p_pid.WriteToDevice(new ushort[array_size]);
-				p_psubid.WriteToDevice(new ushort[array_size]);
-				p_setting.WriteToDevice(new uint[array_size]);
-				foreach (KwlDataset.ExportParameterData Element in Data.ParameterData)
+				// Each device gets a write to parameter 0x001C and is then dropped. If dropping
+				// throws, the loop breaks, because the count would otherwise never shrink and the loop
+				// would not end.
+				while (this.ParaInterface.Devices.Count > 0)
 				{
-					p_pid.WriteToDevice(Element.ParameterId, datacnt);
-					p_psubid.WriteToDevice(Element.ParameterSubId, datacnt);
-					p_setting.WriteToDevice(Element.Werkseinstellungen, datacnt);
-					datacnt++;
-					progress.Progress.Value++;
-					OnFactoryDatasetUploadProgressChange.Invoke(progress, EventArgs.Empty);
-					// Pauses 150 ms per entry, so 200 entries take at least 30 s.
-					Thread.Sleep(150);
+					this.ParaInterface.Devices[0].Parameters[0x001C].WriteToDevice(336742804u);
+					try
+					{
+						this.ParaInterface.DropDevice(ParaInterface.Devices[0]);
+					}
+					catch (Exception)
+					{
+						break;
+					}
 				}
+				if (Device != null)
+					Device.Disconnect();
+				// With Device null, the next poll raises OnDeviceConnectionLost and stops the timer.
+				Device = null;
 
-				p_msk_ctrl.WriteToDevice((byte)0x0000);
-				p_serial.WriteToDevice(Serial, 0);
 
-				// Each wait loop reads the command parameter until it shows "0". With retry
-				// starting at 10, the post-decrement allows up to 11 reads, about 22 s at 2 s
-				// each, or 44 s for the last loop. Running out of retries does not abort, and the
-				// method still returns true.
-				int retry = 10;
-				progress.State = FactorySettingsUpdateState.SAVING_SETTINGS;
-				OnFactoryDatasetUploadProgressChange.Invoke(progress, EventArgs.Empty);
-				p_command.WriteToDevice((uint)12345);
-				do
-				{
-					p_command.ReadFromDevice();
-					System.Threading.Thread.Sleep(2000);
-				} while (p_command.RawValue(0) != "0" && retry-- > 0);
-
-				progress.State = FactorySettingsUpdateState.RESTORING_DEFAULT;
-				OnFactoryDatasetUploadProgressChange.Invoke(progress, EventArgs.Empty);
-				p_command.WriteToDevice((uint)21930);
-				Thread.Sleep(1000);
-				p_command.WriteToDevice((uint)43605);
-				retry = 10;
-				do
-				{
-					p_command.ReadFromDevice();
-					System.Threading.Thread.Sleep(2000);
-				} while (p_command.RawValue(0) != "0" && retry-- > 0);
-
-				p_command.WriteToDevice((uint)1);
-				retry = 10;
-				do
-				{
-					p_command.ReadFromDevice();
-					System.Threading.Thread.Sleep(2000);
-				} while (p_command.RawValue(0) != "0" && retry-- > 0);
-
-				p_command.WriteToDevice((uint)0x0002);
-				retry = 10;
-				do
-				{
-					p_command.ReadFromDevice();
-					System.Threading.Thread.Sleep(4000);
-				} while (p_command.RawValue(0) != "0" && retry-- > 0);
-
+				return true;
 			}
-			else
-			{
-				return false;
-			}
-
-			progress.State = FactorySettingsUpdateState.RESTARTING_DEVICE;
-			OnFactoryDatasetUploadProgressChange.Invoke(progress, EventArgs.Empty);
-			// Each device gets a write to parameter 0x001C and is then dropped. If dropping
-			// throws, the loop breaks, because the count would otherwise never shrink and the loop
-			// would not end.
-			while (this.ParaInterface.Devices.Count > 0)
-			{
-				this.ParaInterface.Devices[0].Parameters[0x001C].WriteToDevice(336742804u);
-				try
-				{
-					this.ParaInterface.DropDevice(ParaInterface.Devices[0]);
-				}
-				catch (Exception)
-				{
-					break;
-				}
-			}
-			if (Device != null)
-				Device.Disconnect();
-			// With Device null, the next poll raises OnDeviceConnectionLost and stops the timer.
-			Device = null;
-
-
-			return true;
 		}
 
 		public void StoreParameterToFlash()
