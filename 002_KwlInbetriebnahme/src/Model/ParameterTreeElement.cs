@@ -327,7 +327,7 @@ namespace KwlInbetriebnahme.Model
             if (count > 0)
             {
                 crawler.ReadFromDevice(995); crawler.ReadFromDevice(993); crawler.ReadFromDevice(994);
-                byte DevType = crawler.ReadFromDevice<byte>(995, this.SubId);
+                byte DevType = crawler.ReadFromDevice<byte>(995, SubId);
                 uint M1Type = (uint)((DevType & 0x0F) >> 0);
                 uint M2Type = (uint)((DevType & 0xF0) >> 4);
 

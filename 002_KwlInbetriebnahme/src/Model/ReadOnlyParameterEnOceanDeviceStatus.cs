@@ -304,8 +304,7 @@ namespace KwlInbetriebnahme.Model
             }
         }
         /// <summary>
-        /// The SubId argument only selects the call; the type byte is read with the instance's own
-        /// SubId, so both must name the same slot.
+        /// The SubId argument selects the slot whose type byte is read.
         /// </summary>
         private string CreateActValueStringEnOcean(Device dev, UInt16 SubId, Generic.ParameterCrawler crawler)
         {
@@ -325,7 +324,7 @@ namespace KwlInbetriebnahme.Model
                 crawler.ReadFromDevice(993);
                 crawler.ReadFromDevice(994);
 
-                byte deviceType = crawler.ReadFromDevice<byte>(995, this.SubId);
+                byte deviceType = crawler.ReadFromDevice<byte>(995, SubId);
                 // Low nibble is the first measurement type, high nibble the second, e.g. 0x42
                 // gives 2 and 4.
                 UInt32 deviceType1 = (UInt32)(deviceType & 0xf);

@@ -168,9 +168,7 @@ namespace KwlInbetriebnahme.Model
       if (C > 0)
       {
         crawler.ReadFromDevice(987); // DeviceID
-        // The ID is read with this.SubId, the property, not the SubId argument, so the slot index
-        // passed in does not select the device here.
-        uint id = crawler.ReadFromDevice<UInt32>(987, this.SubId);
+        uint id = crawler.ReadFromDevice<UInt32>(987, SubId);
         if (id > 0)
         {
           // The ID is printed as 8 hex digits, e.g. 0x1A2B3C gives "0001A2B3C" after the label's
@@ -258,7 +256,7 @@ namespace KwlInbetriebnahme.Model
         crawler.ReadFromDevice(995); // Typ
         crawler.ReadFromDevice(993); // Aktuelle Ausgabe 1
         crawler.ReadFromDevice(994); // Aktuelle Ausgabe 2
-        byte Typ = crawler.ReadFromDevice<Byte>(995, this.SubId);
+        byte Typ = crawler.ReadFromDevice<Byte>(995, SubId);
         // The type byte holds two 4-bit type codes: the low nibble is the first channel, the high
         // nibble the second, e.g. 0x21 gives T1 = 1 and T2 = 2.
         UInt32 T1 = (UInt32)Typ & 15;
