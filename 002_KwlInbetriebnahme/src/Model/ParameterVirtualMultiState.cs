@@ -183,6 +183,9 @@ namespace KwlInbetriebnahme.Model
                 case "Werkseinstellung":
                     dev.Parameters[ParaId].WriteToDevice(RawValue);
                     break;
+                case "WebserverReset":
+                    dev.Parameters[ParaId].WriteToDevice(RawValue, SubId);
+                    break;
                 case "Anleitung":
                     // An empty RawValue does nothing; any other value is handed to the shell as a
                     // file or document to open.
@@ -194,6 +197,7 @@ namespace KwlInbetriebnahme.Model
                             ProcessStartInfo s = new ProcessStartInfo(RawValue);
                             p.StartInfo = s;
                             p.Start();
+                            p.Dispose();
                         }
                         catch
                         {
@@ -208,13 +212,15 @@ namespace KwlInbetriebnahme.Model
             }
         }
         /// <summary>
-        /// Reads the value and then the name; both helpers can change RawValue on a background
-        /// thread for the home mode and fan level before the dispatcher assignment below.
+        /// Reads the value and then the name; the name helper can change RawValue on a background
+        /// thread for the home mode and fan level before the dispatcher assignment below, so the
+        /// change is noted before it runs.
         /// </summary>
         public override void ReadFromDevice(Device dev, ParameterCrawler crawler)
         {
             if (dev == null) return;
             string val = CreateValueString(this.Identifier, dev, crawler);
+            bool changed = RawValue != val;
             string name = CreateNameString(this.Identifier, dev, crawler);
 
             // Without a running WPF application nothing is stored, so outside the UI the read has
@@ -223,7 +229,7 @@ namespace KwlInbetriebnahme.Model
             {
                 try
                 {
-                    if (RawValue != val)
+                    if (changed)
                     {
                         // RawValue is set on the UI thread because it feeds bindings; only a
                         // changed value triggers the VirtualValue notification.
