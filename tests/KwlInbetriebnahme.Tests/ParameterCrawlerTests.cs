@@ -9,6 +9,7 @@ namespace KwlInbetriebnahme.Tests
     public class ParameterCrawlerTests : IDisposable
     {
         private readonly string _datei = Path.GetTempFileName();
+        private readonly Device _geraet;
         private readonly ParameterCrawler _crawler;
 
         public ParameterCrawlerTests()
@@ -19,8 +20,10 @@ namespace KwlInbetriebnahme.Tests
                 "<Parameter ParameterID='94' DataType='STRING' AccessModes='ReadUser'><Value>K241210001123456BB23</Value></Parameter>" +
                 "<Parameter ParameterID='982' DataType='UINT32' AccessModes='ReadUser'><Value>305419896</Value><Value>7</Value></Parameter>" +
                 "<Parameter ParameterID='120' DataType='FLOAT' AccessModes='WriteUser'><Value>21,5</Value></Parameter>" +
+                "<Parameter ParameterID='130' DataType='STRING' AccessModes='ReadUser'><Value>0x1A</Value></Parameter>" +
                 "</Device>");
-            _crawler = new ParameterCrawler(Device.ReadFromFile(_datei));
+            _geraet = Device.ReadFromFile(_datei);
+            _crawler = new ParameterCrawler(_geraet);
         }
 
         public void Dispose()
@@ -51,6 +54,19 @@ namespace KwlInbetriebnahme.Tests
         public void FalscherTypGibtDenVorgabewert()
         {
             Assert.Equal(0, _crawler.ReadFromDevice<byte>(982, 0));
+        }
+    
+
+        [Fact]
+        public void HexwertIstNichtNull()
+        {
+            var abhaengigkeit = new ParameterVisibilityDependency { ParameterOperation = new ParameterVisibilityDependency.Operation { ParaId = 130, OperationInstruction = "IsZero" } };
+
+            abhaengigkeit.CheckDependency(_crawler, _geraet, false, false);
+            Assert.False(abhaengigkeit.State);
+            abhaengigkeit.ParameterOperation.OperationInstruction = "IsNotZero";
+            abhaengigkeit.CheckDependency(_crawler, _geraet, false, false);
+            Assert.True(abhaengigkeit.State);
         }
     }
 }

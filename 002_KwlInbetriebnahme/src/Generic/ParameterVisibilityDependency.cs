@@ -941,11 +941,14 @@ namespace KwlInbetriebnahme.Generic
                                 if (rawValueLoc.Contains("0x"))
                                     rawValueLoc = rawValueLoc.Remove(0, 2);
 
+                                uint rawValueHexLoc;
+                                uint.TryParse(rawValueLoc, System.Globalization.NumberStyles.HexNumber, null, out rawValueHexLoc);
+
                                 float rawValueFloatLoc;
                                 float.TryParse(rawValueLoc, out rawValueFloatLoc);
-                                // Only the float parse is used here. Hex text such as "0x1A" fails
-                                // to parse, becomes 0, and is reported as zero.
-                                if (rawValueLoc != null && rawValueFloatLoc == 0)
+                                // Zero in both parses, as IsNotZero checks them: hex text such as
+                                // "0x1A" fails the float parse but is not zero.
+                                if (rawValueLoc != null && rawValueFloatLoc == 0 && rawValueHexLoc == 0)
                                     return true;
                                 break;
                             case "HasValue":
