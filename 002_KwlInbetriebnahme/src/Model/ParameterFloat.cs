@@ -73,7 +73,8 @@ namespace KwlInbetriebnahme.Model
                     int rest = 0;
                     int factor = 1;
                     // Steps below 1 are scaled by 10000 to integers. Example: step 0.5 and input
-                    // 2.3 give 5000 and 23000, remainder 3000, which is rejected.
+                    // 2.3 give 5000 and 23000, remainder 3000, which is rejected. A step that
+                    // scales to 0 (none set, or below 0.0001) is not checked.
                     if (Increment < 1)
                     {
                         factor *= 10000;
@@ -83,7 +84,7 @@ namespace KwlInbetriebnahme.Model
                         {
                             // A remainder within 1 of the step is accepted, which absorbs float
                             // truncation such as 0.3 * 10000 becoming 2999.
-                            if (((rest % tempval) != 0) && (((tempval) - (rest % tempval)) > 1))
+                            if ((tempval != 0) && ((rest % tempval) != 0) && (((tempval) - (rest % tempval)) > 1))
                             {
                                 IsOkButtonEnabled = false;
                                 return ("Schrittweite von " + String.Format(Format, Increment) + " beachten");
@@ -92,7 +93,7 @@ namespace KwlInbetriebnahme.Model
                         else
                         {
                             //weird stuff on negative values
-                            if (((rest % tempval) != 0) && (((tempval) + (rest % tempval)) > 1))
+                            if ((tempval != 0) && ((rest % tempval) != 0) && (((tempval) + (rest % tempval)) > 1))
                             {
                                 IsOkButtonEnabled = false;
                                 return ("Schrittweite von " + String.Format(Format, Increment) + " beachten");
