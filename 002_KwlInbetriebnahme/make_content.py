@@ -3,8 +3,8 @@
 AES-256-CBC (key and IV taken from src/Model/Model.cs) over a zip whose entries each hold one
 XmlSerializer `Model`, written as UTF-8 with a byte-order mark. Needs the openssl command.
 
-The zip holds one entry per home area; the time zone entry comes last on its own, because its
-constructor needs Windows time zone ids and throws elsewhere (the reader keeps what came before).
+The zip holds one entry per home area; the time zone entry comes last on its own. It lists the
+system zones that have a Windows time zone id, so it is empty outside Windows.
 """
 import io
 import os

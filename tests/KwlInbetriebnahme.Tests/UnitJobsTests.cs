@@ -59,7 +59,7 @@ namespace KwlInbetriebnahme.Tests
             KwlModel inhalt = KwlModel.ReadFromFile("UserInterface.content");
             int anzahl = inhalt.CompleteParameterList.Count;
 
-            // each kind a job uses; the time zone entry needs Windows time zone ids, so it is read only there
+            // each kind a job uses
             Type[] arten =
             {
                 typeof(ParameterHomeRightGroup), typeof(ParameterGroup), typeof(ParameterFloat), typeof(ParameterFloatWithMinMaxDependency),
@@ -72,7 +72,8 @@ namespace KwlInbetriebnahme.Tests
                 typeof(ParameterScheduleNewCopy), typeof(ParameterEnOceanAnlernmodus), typeof(ParameterEnOceanDeviceEdit),
                 typeof(ReadOnlyParameterEnOceanDeviceStatus), typeof(ReadOnlyParameterError), typeof(ParameterSingleError),
                 typeof(ReadOnlyParameterHinweis), typeof(ParameterSchalttest), typeof(ParameterDataset), typeof(ParameterInbetriebnahmeAbschluss),
-                typeof(ReadOnlyParameterFloat), typeof(ReadOnlyParameterMultiState), typeof(ReadOnlyParameterString), typeof(ReadOnlyParameterDatumUhrzeit)
+                typeof(ReadOnlyParameterFloat), typeof(ReadOnlyParameterMultiState), typeof(ReadOnlyParameterString), typeof(ReadOnlyParameterDatumUhrzeit),
+                typeof(ParameterTimeZoneSelection)
             };
             Assert.Empty(arten.Except(inhalt.CompleteParameterList.Select(p => p.GetType())));
             string[] virtuelle = { "HomeBetriebsart", "HomeLuftstufe", "HomeJahreszeit", "Geraetefilter", "Werkseinstellung", "EnOceanDeleteAll" };

@@ -202,6 +202,8 @@ namespace KwlInbetriebnahme.Model
         {
             timeZones = new TimeZoneSelection();
             ianaTimeZones = new TimeZoneSelection();
+            // Both parallel lists start empty; only the zones with an IANA name are added below.
+            ianaTimeZones.timeZoneInfo.Clear();
 
             List<ParameterValueState> pvs = new List<ParameterValueState>();
             
@@ -211,8 +213,8 @@ namespace KwlInbetriebnahme.Model
                 var windoZone = display.Id;
                 // Zones with no IANA mapping are left out of both lists so the indices stay
                 // aligned.
-                var olsonTimeZone = TZConvert.WindowsToIana(windoZone);
-                if (olsonTimeZone != null)
+                string olsonTimeZone;
+                if (TZConvert.TryWindowsToIana(windoZone, out olsonTimeZone))
                 {
                     ianaTimeZones.timeZoneInfo.Add(display);
                     ianaTimeZones.IanaTimeZone.Add(olsonTimeZone);
