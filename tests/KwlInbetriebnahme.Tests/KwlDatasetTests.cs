@@ -85,9 +85,12 @@ namespace KwlInbetriebnahme.Tests
             string klartext = Path.Combine(_ordner, "klartext.Dataset");
             File.WriteAllText(klartext, "<ExportDataset />");
             var dataset = new KwlDataset();
+            dataset.ReadDatasetFromFile(SchreibeDataset(EinGeraet()));
 
             Assert.False(dataset.ReadDatasetFromFile(Path.Combine(_ordner, "fehlt.Dataset")));
             Assert.False(dataset.ReadDatasetFromFile(klartext));
+            // the dataset read before is kept
+            Assert.Equal(KwlDatasetError_e.ERROR_NONE, dataset.CheckSerialForKnownDataset(KwlSerialTests.GueltigeSerie));
         }
     }
 }

@@ -30,7 +30,8 @@ namespace KwlInbetriebnahme.Generic
                 {
                     try
                     {
-                        this.Data.Datensatz.Clear();
+                        // Data is replaced only by a file that reads; a failed read keeps the data
+                        // read before.
                         using (FileStream r = new FileStream(Path, FileMode.Open, FileAccess.Read))
                         {
                             using (HashAlgorithm shaM = new SHA256CryptoServiceProvider())
