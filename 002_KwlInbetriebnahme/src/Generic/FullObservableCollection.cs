@@ -37,6 +37,18 @@ namespace KwlInbetriebnahme.Generic
             }
         }
 
+        /// <summary>
+        /// Clear raises a Reset without old items, so the items are unsubscribed here first.
+        /// </summary>
+        protected override void ClearItems()
+        {
+            foreach (T item in this)
+            {
+                item.PropertyChanged -= this.ItemPropertyChanged;
+            }
+            base.ClearItems();
+        }
+
         private void ItemPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // If the sender is not in the collection, IndexOf gives -1.
