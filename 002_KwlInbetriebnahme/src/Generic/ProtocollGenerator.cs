@@ -77,9 +77,9 @@ namespace KwlInbetriebnahme.Generic
 			FileName += p.RawValue() + " - ";
 			if (pAbschlussInfo.IstInbetriebnahme) FileName += (App.Instance.TryFindResource("Inbetriebnahme") as string) + " ";
 			else FileName += (App.Instance.TryFindResource("Wartung") as string) + " ";
-			// Example result: "KWL - <serial> - <type> <date>"; the date comes from the current
-			// culture, so it may contain characters that are not allowed in file names.
-			FileName += DateTime.Now.ToShortDateString();
+			// Example result: "KWL - <serial> - <type> <date>"; the date is written day.month.year
+			// whatever the culture, so it holds no path separator.
+			FileName += DateTime.Now.ToString("dd.MM.yyyy");
 			FussZeilenText = FileName + ".pdf";
 			// FileName has no extension here; ".xml" and ".pdf" are appended when each file is
 			// written.

@@ -767,10 +767,11 @@ namespace KwlInbetriebnahme.Model
                 {
                     try
                     {
-                        ushort paraId = 34;
-                        ushort subId = 5;
-                        ushort.TryParse(MessageDependency.ParaId, out paraId);
-                        ushort.TryParse(MessageDependency.SubId, out subId);
+                        ushort paraId;
+                        ushort subId;
+                        // A missing or non-numeric id keeps the preset 34, sub index 5.
+                        if (!ushort.TryParse(MessageDependency.ParaId, out paraId)) paraId = 34;
+                        if (!ushort.TryParse(MessageDependency.SubId, out subId)) subId = 5;
 
                         crawler.ReadFromDevice(paraId);
                         var value = crawler.RawValue(paraId, subId);

@@ -189,7 +189,8 @@ namespace KwlInbetriebnahme.ViewModel
         /// <summary>
         /// After a lost connection, a new stack is built with the Home and Connection views. The
         /// handler is removed before it is added so it is attached exactly once, and SelectedView
-        /// is raised so the view rebinds to the new stack.
+        /// is raised so the view rebinds to the new stack. The selection is cleared as on the root
+        /// view, and the buttons are re-notified so Back and Home hide on the connection view.
         /// </summary>
         void DeviceConnectionLost(object sender, EventArgs e)
         {
@@ -200,6 +201,11 @@ namespace KwlInbetriebnahme.ViewModel
             _viewStack.CollectionChanged -= new NotifyCollectionChangedEventHandler(_viewStack_CollectionChanged);
             _viewStack.CollectionChanged += new NotifyCollectionChangedEventHandler(_viewStack_CollectionChanged);
             OnPropertyChanged("SelectedView");
+            this._selectedParameter = null;
+            OnPropertyChanged("SelectedParameter");
+            OnPropertyChanged("IsOkButtonVisible");
+            OnPropertyChanged("IsBackButtonVisible");
+            OnPropertyChanged("IsHomeButtonVisible");
         }
 
         public bool SubmitDoneVisibility
