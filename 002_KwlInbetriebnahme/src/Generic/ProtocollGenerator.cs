@@ -172,12 +172,12 @@ namespace KwlInbetriebnahme.Generic
 			MyGfx.DrawRectangle(MyPens[1], TypRectangle);
 			MyGfx.DrawRectangle(MyPens[1], GeraeteRectangle);
 			MyGfx.DrawRectangle(MyPens[1], DatumRectangle);
-			// The title text spans x 135 to 435, the middle box; the date column starts at 435.
-			MyGfx.DrawString(InbetriebnahmeTyp, MyFonts[4], XBrushes.Black, new XRect(135, TextPosTop, 300, 25), XStringFormats.BottomCenter);
+			// The title text spans x 145 to 445, the middle box; the date column starts at 445.
+			MyGfx.DrawString(InbetriebnahmeTyp, MyFonts[4], XBrushes.Black, new XRect(145, TextPosTop, 300, 25), XStringFormats.BottomCenter);
 			TextPosTop += 20;
-			MyGfx.DrawString(DeviceName, MyFonts[0], XBrushes.Black, new XRect(135, TextPosTop, 300, 25), XStringFormats.BottomCenter);
-			MyGfx.DrawString((App.Instance.TryFindResource("Datum") as string), MyFonts[0], XBrushes.Black, new XRect(435, TextPosTop, 135, 25), XStringFormats.TopCenter);
-			MyGfx.DrawString(DateTime.Now.ToShortDateString(), MyFonts[0], XBrushes.Black, new XRect(435, TextPosTop, 135, 25), XStringFormats.BottomCenter);
+			MyGfx.DrawString(DeviceName, MyFonts[0], XBrushes.Black, new XRect(145, TextPosTop, 300, 25), XStringFormats.BottomCenter);
+			MyGfx.DrawString((App.Instance.TryFindResource("Datum") as string), MyFonts[0], XBrushes.Black, new XRect(445, TextPosTop, 135, 25), XStringFormats.TopCenter);
+			MyGfx.DrawString(DateTime.Now.ToShortDateString(), MyFonts[0], XBrushes.Black, new XRect(445, TextPosTop, 135, 25), XStringFormats.BottomCenter);
 
             //Projektdaten
             TextPosTop += 40;
@@ -301,6 +301,7 @@ namespace KwlInbetriebnahme.Generic
 
         private void CreateProjectActualValuesPages()
         {
+            if (MyGfx != null) MyGfx.Dispose();
             CreateNewPage();
             CreateGraphic();
             // Base group 3 holds the live values; same layout as the settings pages, but rows show
@@ -351,6 +352,7 @@ namespace KwlInbetriebnahme.Generic
                 }
                 lstSubGroups.Clear();
             }
+            MyGfx.Dispose();
         }
 
         /// <summary>
@@ -529,9 +531,10 @@ namespace KwlInbetriebnahme.Generic
             catch
             {
                 System.Windows.Forms.MessageBox.Show("Datei konnte nicht gespeichert werden", "Fehler");
+                // Nothing is opened: the file holds no saved protocol.
+                return;
             }
-            // Closing the document happens even when saving failed, so this generator cannot save
-            // again afterwards.
+            // Closing the document means this generator cannot save again afterwards.
             MyDocument.Close();
             try
             {

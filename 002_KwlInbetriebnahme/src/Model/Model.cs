@@ -395,15 +395,16 @@ namespace KwlInbetriebnahme.Model
 
 		/// <summary>
 		/// The file is AES-decrypted into a zip archive in which every entry is one serialized
-		/// Model. All entries are merged into one model. Any exception returns whatever was merged
-		/// up to that point, with no message.
+		/// Model. All entries are merged into one model. Any exception is shown, the file is
+		/// closed, and whatever was merged up to that point is returned.
 		/// </summary>
 		public static Model ReadFromFile(String path)
 		{
 			Model loadedModel = new Model();
+			FileStream fs = null;
 			try
 			{
-				FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
+				fs = new FileStream(path, FileMode.Open, FileAccess.Read);
 				AesCryptoServiceProvider aesProvider = new AesCryptoServiceProvider();
 				aesProvider.BlockSize = 128;
 				aesProvider.KeySize = 256;
@@ -448,8 +449,10 @@ namespace KwlInbetriebnahme.Model
 				}
 				fs.Close();
 			}
-			catch
+			catch (Exception ex)
 			{
+				fs?.Close();
+				MessageBox.Show(ex.ToString());
 				return loadedModel;
 			}
 
@@ -524,8 +527,9 @@ namespace KwlInbetriebnahme.Model
 							((IDisposable)fs).Dispose();
 					}
 				}
-			}catch(Exception)
+			}catch(Exception ex)
 			{
+				MessageBox.Show(ex.ToString());
 			}
 
 			return loadedModel;
@@ -616,9 +620,9 @@ namespace KwlInbetriebnahme.Model
                         }
 					}
 				}
-				catch
+				catch (Exception ex)
                 {
-
+					MessageBox.Show(ex.ToString());
                 }
 				
 			}

@@ -52,9 +52,8 @@ namespace KwlInbetriebnahme.Model
             if (dev == null)
                 return;
             
-           // Contains does substring matching, so the first entry whose name contains RawValue is
-           // used; an empty RawValue matches index 0.
-           int value = ianaTimeZones.IanaTimeZone.FindIndex(x => x.Contains(RawValue));
+           // Only the zone of exactly this name is used; an unknown or empty RawValue writes nothing.
+           int value = ianaTimeZones.IanaTimeZone.FindIndex(x => x == RawValue);
            if (value >= 0)  
            {
 			    TimeSpan sp = ianaTimeZones.timeZoneInfo[value].BaseUtcOffset;
