@@ -325,7 +325,7 @@ namespace KWL_Update
                         UpdateImageFileName = PanelInfo.FileName;
                         UpdateProcessLoadFirmwareFile();
                         
-                        if (FirmwareFileLoaded == false)
+                        if ((FirmwareFileLoaded == false) && (FileList != null))
                         {
                             this.GUI_State = GUI_States_e.GUI_STATE_UPDATE_PROCESS;
                             UpdateProcessStart();
@@ -456,6 +456,8 @@ namespace KWL_Update
             catch (Exception)
             {
                 FirmwareFileLoaded = false;
+                FileList = null;
+                ShowMessageError(TextTranslator.GetString("Dateifehler"), TextTranslator.GetString("UpdateDateiFehlerhaft"));
             }
         }
 

@@ -13,6 +13,8 @@ namespace KWL_Update
             { "UnbekanntesGeraet", "Das angeschlossene Gerät ist unbekannt." },
             { "NichtAlleVerbindungen", "Es wurde kein Gerät gefunden. Bitte die USB-Verbindung prüfen." },
             { "FehlerSeriennummer", "Die Updatedatei passt nicht zur Seriennummer des Geräts." },
+            { "Dateifehler", "Dateifehler" },
+            { "UpdateDateiFehlerhaft", "Die Updatedatei konnte nicht gelesen werden." },
             { "StarteUpdate", "Update wird gestartet" },
             { "LeseParameterDaten", "Parameterdaten werden gelesen und gesichert" },
             { "StarteBootloaderModus", "Bootloader-Modus wird gestartet" },

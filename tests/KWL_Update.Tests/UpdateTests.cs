@@ -83,6 +83,26 @@ namespace KWL_Update.Tests
         }
 
         [Fact]
+        public void DefekteUpdateDateiEndetAufDemFehlerPanelUndLaesstDieAppDateienDesGeraets()
+        {
+            Directory.CreateDirectory(_einstellungen);
+            string datei = Path.Combine(_einstellungen, "defekt.update");
+            File.WriteAllText(datei, "kein Update-Paket");
+            var dateien = SimulatedUnit.Instance.Dateien.Keys.ToList();
+            using (var ui = new Oberflaeche())
+            {
+                ui.Klicke(ui.Warte<IntroPanel>(), "Weiter");
+                InfoPanel info = ui.Warte<InfoPanel>();
+                ui.Eingabe(info, datei);
+                ui.Klicke(info, "Weiter");
+
+                ui.Warte<ErrorPanel>();
+                Assert.Contains(ui.Meldungen, m => m.Contains("Die Updatedatei konnte nicht gelesen werden."));
+            }
+            Assert.Equal(dateien, SimulatedUnit.Instance.Dateien.Keys.ToList());
+        }
+
+        [Fact]
         public void UpdateMitPaketErneuertFirmwareUndAppDateienUndBehaeltDieEinstellungen()
         {
             Device geraet = Geraet();
