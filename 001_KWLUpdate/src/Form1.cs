@@ -296,8 +296,12 @@ namespace KWL_Update
                         {
                             if (DeviceInBooloaderMode == false)
                             {
-                                this.updateDevice.Parameters[ParameterIDs.SERIAL_NR].ReadFromDevice();
-                                String RawSerial = this.updateDevice.Parameters[ParameterIDs.SERIAL_NR].RawValue(0);
+                                String RawSerial;
+                                lock (this.updateDevice)
+                                {
+                                    this.updateDevice.Parameters[ParameterIDs.SERIAL_NR].ReadFromDevice();
+                                    RawSerial = this.updateDevice.Parameters[ParameterIDs.SERIAL_NR].RawValue(0);
+                                }
                                 KwlInbetriebnahme.Generic.KwlDataset FactoryDataset = new KwlInbetriebnahme.Generic.KwlDataset();
                                 if (FactoryDataset.ReadDatasetFromFile("KWL_Werkseinstellungen.Dataset") == true)
                                 {
@@ -490,7 +494,7 @@ namespace KWL_Update
                 {
                     this.UpdateState = UpdateProcessInfo_e.UPDATE_PROCESS_FINISCH;
                 }
-                BG_Worker_UpdateProcess.RunWorkerAsync();
+                // the update goes on once the firmware info is read (BG_Worker_LoadFirmwareInfo_RunWorkerCompleted)
             }
             else
             {
@@ -606,16 +610,20 @@ namespace KWL_Update
 
             try
             {
-                MyDeviceInfo.FirmwareName = this.updateDevice.Parameters[ParameterIDs.FIRMWARE_IDENTIFIKATION].ReadFromDevice<String>(0);
-                if (MyDeviceInfo.FirmwareName == "")
+                // on the intro step the UI thread reads the serial of the device just connected meanwhile (OnGuiStateNext)
+                lock (this.updateDevice)
                 {
-                    MyDeviceInfo.IsValidFirmwareInfo = false;
+                    MyDeviceInfo.FirmwareName = this.updateDevice.Parameters[ParameterIDs.FIRMWARE_IDENTIFIKATION].ReadFromDevice<String>(0);
+                    if (MyDeviceInfo.FirmwareName == "")
+                    {
+                        MyDeviceInfo.IsValidFirmwareInfo = false;
+                    }
+                    MyDeviceInfo.FirmwareChecksum = this.updateDevice.Parameters[ParameterIDs.FIRMWARE_CRC32].ReadFromDevice<UInt32>(0);
+                    MyDeviceInfo.FirmwareSize = this.updateDevice.Parameters[ParameterIDs.FIRMWARE_GROESSE].ReadFromDevice<UInt32>(0);
+                    MyDeviceInfo.FirmwareVersionHigh = this.updateDevice.Parameters[ParameterIDs.FIRMWARE_VERSION_HIGH].ReadFromDevice<UInt32>(0);
+                    MyDeviceInfo.FirmwareVersionLow = this.updateDevice.Parameters[ParameterIDs.FIRMWARE_VERSION_LOW].ReadFromDevice<UInt32>(0);
+                    MyDeviceInfo.FirmwareUpdateDateTime = this.updateDevice.Parameters[ParameterIDs.FIRMWARE_UPDATE_DATE_TIME].ReadFromDevice<UInt32>(0);
                 }
-                MyDeviceInfo.FirmwareChecksum = this.updateDevice.Parameters[ParameterIDs.FIRMWARE_CRC32].ReadFromDevice<UInt32>(0);
-                MyDeviceInfo.FirmwareSize = this.updateDevice.Parameters[ParameterIDs.FIRMWARE_GROESSE].ReadFromDevice<UInt32>(0);
-                MyDeviceInfo.FirmwareVersionHigh = this.updateDevice.Parameters[ParameterIDs.FIRMWARE_VERSION_HIGH].ReadFromDevice<UInt32>(0);
-                MyDeviceInfo.FirmwareVersionLow = this.updateDevice.Parameters[ParameterIDs.FIRMWARE_VERSION_LOW].ReadFromDevice<UInt32>(0);
-                MyDeviceInfo.FirmwareUpdateDateTime = this.updateDevice.Parameters[ParameterIDs.FIRMWARE_UPDATE_DATE_TIME].ReadFromDevice<UInt32>(0);
             }
             catch (Exception)
             {
@@ -631,6 +639,10 @@ namespace KWL_Update
             {
                 this.GUI_State = GUI_States_e.GUI_STATE_INFO;
                 ShowPanels();
+            }
+            else if (this.GUI_State == GUI_States_e.GUI_STATE_UPDATE_PROCESS)
+            {
+                BG_Worker_UpdateProcess.RunWorkerAsync();
             }
         }
 
