@@ -395,10 +395,11 @@ namespace KWL_Update
 
         private void UpdateProcessLoadFirmwareFile()
         {
+            FileStream Filestream = null;
             try
             {
                 FileList = null;
-                FileStream Filestream = new FileStream(UpdateImageFileName, FileMode.Open, FileAccess.Read);
+                Filestream = new FileStream(UpdateImageFileName, FileMode.Open, FileAccess.Read);
                 if (UpdateImageFileName.Contains(".firmware"))
                 {
                     this.myBootloader.LoadFirmwareStream(Filestream);
@@ -418,15 +419,20 @@ namespace KWL_Update
                     {
                         if (entry.Name.Contains(".firmware"))
                         {
-                            this.myBootloader.LoadFirmwareStream(entry.Open());
+                            using (Stream EntryStream = entry.Open())
+                            {
+                                this.myBootloader.LoadFirmwareStream(EntryStream);
+                            }
                         }
                         else
                         {
                             ApplicationFile newFile = new ApplicationFile();
                             newFile.FileName = entry.FullName;
                             newFile.FileSize = entry.Length;
-                            BinaryReader memory = new BinaryReader(entry.Open());
-                            newFile.FileData = memory.ReadBytes((int)entry.Length);
+                            using (BinaryReader memory = new BinaryReader(entry.Open()))
+                            {
+                                newFile.FileData = memory.ReadBytes((int)entry.Length);
+                            }
                             FileList.Add(newFile);
                         }
                     }
@@ -459,6 +465,10 @@ namespace KWL_Update
             }
             catch (Exception)
             {
+                if (Filestream != null)
+                {
+                    Filestream.Close();
+                }
                 FirmwareFileLoaded = false;
                 FileList = null;
                 ShowMessageError(TextTranslator.GetString("Dateifehler"), TextTranslator.GetString("UpdateDateiFehlerhaft"));
