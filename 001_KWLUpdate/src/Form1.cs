@@ -1824,11 +1824,10 @@ namespace KWL_Update
             this.updateDevice.Parameters.TryGetValue(3, out ParaSub);
             ok = ok & (ParaSub != null);
 
-            SoftwareVersion = (UInt32)(ParaMenu.ReadFromDevice<Byte>(0) * 100);
-            SoftwareVersion += ParaSub.ReadFromDevice<Byte>(0);
-
             if (ok)
             {
+                SoftwareVersion = (UInt32)(ParaMenu.ReadFromDevice<Byte>(0) * 100);
+                SoftwareVersion += ParaSub.ReadFromDevice<Byte>(0);
                 if (SoftwareVersion <= 127)
                 {
                     return true;
@@ -1925,11 +1924,10 @@ namespace KWL_Update
             this.updateDevice.Parameters.TryGetValue(3, out ParaSub);
             ok = ok & (ParaSub != null);
 
-            SoftwareVersion = (UInt32)(ParaMenu.ReadFromDevice<Byte>(0) * 100);
-            SoftwareVersion += ParaSub.ReadFromDevice<Byte>(0);
-
             if (ok)
             {
+                SoftwareVersion = (UInt32)(ParaMenu.ReadFromDevice<Byte>(0) * 100);
+                SoftwareVersion += ParaSub.ReadFromDevice<Byte>(0);
                 if (SoftwareVersion > 127)
                 {
                     FileNamePath = "F0:\\";
