@@ -2023,6 +2023,7 @@ namespace KWL_Update
                             Bytes += (UInt32)i;
                             if (i > 0)
                             {
+                                Int32 BlockRetry = 4;
                                 do
                                 {
                                     // 256 Byte senden
@@ -2036,7 +2037,7 @@ namespace KWL_Update
                                         ok = ok & (DataGelesen[k] == DataHin[k]);
                                     }
                                 }
-                                while (ok == false);    // Sende wiederholen, wenn nicht alles ok war
+                                while ((ok == false) && (--BlockRetry > 0));    // Sende wiederholen, wenn nicht alles ok war
 
                                 // Übertrage Datei Befehl setzen
                                 ok = ok & ParaControl.WriteToDevice<Byte>(KWL1SystemCommand.SystemCommands.APP_STORE_FILE_PROCEED, 0);
