@@ -64,43 +64,21 @@ namespace KwlInbetriebnahme.Model
                     // and 0.75 or more rounds up to the next whole. Example: 21.8 becomes 22.0.
                     // The masks floor negative values too, so -21.8 is -22 with fraction 0.2
                     // and stays -22.0.
-                    if (tmp > 0)
+                    switch (Val3 & (1 << 14 | 1 << 15))
                     {
-                        switch (Val3 & (1 << 14 | 1 << 15))
-                        {
-                            case 0:
-                                Val3 = 0;
-                                break;
-                            case 1 << 14:
-                                Val3 = (1 << 15);
-                                break;
-                            case 1 << 15:
-                                Val3 = (1 << 15);
-                                break;
-                            case 1 << 14 | 1 << 15:
-                                Val3 = 0;
-                                Val2 += 0x10000;
-                                break;
-                        }
-                    }
-                    else
-                    {
-                        switch (Val3 & (1 << 14 | 1 << 15))
-                        {
-                            case 0:
-                                Val3 = 0;
-                                break;
-                            case 1 << 14:
-                                Val3 = (1 << 15);
-                                break;
-                            case 1 << 15:
-                                Val3 = (1 << 15);
-                                break;
-                            case 1 << 14 | 1 << 15:
-                                Val3 = 0;
-                                Val2 += 0x10000;
-                                break;
-                        }
+                        case 0:
+                            Val3 = 0;
+                            break;
+                        case 1 << 14:
+                            Val3 = (1 << 15);
+                            break;
+                        case 1 << 15:
+                            Val3 = (1 << 15);
+                            break;
+                        case 1 << 14 | 1 << 15:
+                            Val3 = 0;
+                            Val2 += 0x10000;
+                            break;
                     }
 
                     tmp = ((float)Val2 + Val3) / (1 << 16);
