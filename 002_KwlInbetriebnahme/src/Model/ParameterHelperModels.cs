@@ -47,7 +47,6 @@ namespace KwlInbetriebnahme.Model
         }
 
         private bool _isOemModeEnabled;
-        // 	ParameterEditBase.IsOemModeEnabled
         #region IsOemModeEnabled
 
         public bool IsOemModeEnabled
@@ -69,7 +68,6 @@ namespace KwlInbetriebnahme.Model
 
         #region Value
 
-        // 	ParameterCodeInput.Value
         public override string Value
         {
             get
@@ -99,7 +97,6 @@ namespace KwlInbetriebnahme.Model
 
         #region Value
 
-        // 	ParameterSingleError.Value
         public override string Value
         {
             get
@@ -149,7 +146,6 @@ namespace KwlInbetriebnahme.Model
             }
         }
 
-        // 	ParameterSingleError.ReadFromDevice
         #region ReadFromDevice
 
         public override void ReadFromDevice(Device dev, ParameterCrawler crawler)

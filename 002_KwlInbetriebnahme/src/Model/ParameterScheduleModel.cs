@@ -339,7 +339,6 @@ namespace KwlInbetriebnahme.Model
 
         #endregion CanSwitchState
 
-        // 	ParameterSchalttest.ReadFromDevice
         #region ReadFromDevice
 
         public override void ReadFromDevice(Device dev, ParameterCrawler crawler)
@@ -487,7 +486,6 @@ namespace KwlInbetriebnahme.Model
 
         #endregion ReadFromDevice
 
-        // 	ParameterSchalttest.WriteToDevice
         #region WriteToDevice
 
         public override void WriteToDevice(Device dev)

@@ -17,7 +17,6 @@ namespace KwlInbetriebnahme.Model
 
         #endregion Properties
 
-        // 	ReadOnlyParameterFloat.Value
         #region Value
 
         public override string Value
@@ -83,7 +82,6 @@ namespace KwlInbetriebnahme.Model
 
         #region Value
 
-        // 	ReadOnlyParameterVersion.Value
         public override string Value
         {
             get
@@ -131,7 +129,6 @@ namespace KwlInbetriebnahme.Model
 
         #region Value
 
-        // 	ReadOnlyParameterMultiState.Value
         public override string Value
         {
             get
@@ -189,7 +186,6 @@ namespace KwlInbetriebnahme.Model
 
         #region Value
 
-        // 	ReadOnlyParameterString.Value
         public override string Value
         {
             get
