@@ -10,8 +10,8 @@ namespace KwlInbetriebnahme.Generic
         {
             for (ushort j = 0; j <= 16; j++)
             {
-                ushort DataBit = (ushort)(data & (ushort)0x1);
-                ushort CrcBit = (ushort)(crc & (ushort)0x1);
+                ushort DataBit = (ushort)(data & 0x1);
+                ushort CrcBit = (ushort)(crc & 0x1);
 
                 if (CrcBit != DataBit)
                 {

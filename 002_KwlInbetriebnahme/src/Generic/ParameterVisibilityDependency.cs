@@ -312,8 +312,8 @@ namespace KwlInbetriebnahme.Generic
             {
                 try
                 {
-                    byte DevVersionMain = (byte)dev.Parameters[(ushort)2].ReadFromDevice<byte>((ushort)0);
-                    byte DevSubVersion = (byte)dev.Parameters[(ushort)3].ReadFromDevice<byte>((ushort)0);
+                    byte DevVersionMain = dev.Parameters[2].ReadFromDevice<byte>(0);
+                    byte DevSubVersion = dev.Parameters[3].ReadFromDevice<byte>(0);
 
                     DevVersion = (uint)((DevVersionMain * 100) + DevSubVersion);
 
@@ -344,11 +344,11 @@ namespace KwlInbetriebnahme.Generic
                 {
                     // The plain read refreshes parameter 830 from the device before the typed
                     // value is taken.
-                    dev.Parameters[(ushort)830].ReadFromDevice();
-                    ushort ZpType = (ushort)dev.Parameters[(ushort)830].ReadFromDevice<ushort>((ushort)0);
+                    dev.Parameters[830].ReadFromDevice();
+                    ushort ZpType = dev.Parameters[830].ReadFromDevice<ushort>(0);
                     uint DevVersion = 0;
-                    byte DevVersionMain = (byte)dev.Parameters[(ushort)2].ReadFromDevice<byte>((ushort)0);
-                    byte DevSubVersion = (byte)dev.Parameters[(ushort)3].ReadFromDevice<byte>((ushort)0);
+                    byte DevVersionMain = dev.Parameters[2].ReadFromDevice<byte>(0);
+                    byte DevSubVersion = dev.Parameters[3].ReadFromDevice<byte>(0);
 
                     DevVersion = (uint)((DevVersionMain * 100) + DevSubVersion);
 
@@ -391,9 +391,9 @@ namespace KwlInbetriebnahme.Generic
                 {
                     // The device is read first so that the typed read below sees the current
                     // value.
-                    dev.Parameters[(ushort)521].ReadFromDevice();
+                    dev.Parameters[521].ReadFromDevice();
 
-                    uint note = dev.Parameters[(ushort)521].ReadFromDevice<uint>((ushort)0);
+                    uint note = dev.Parameters[521].ReadFromDevice<uint>(0);
                     // Bits 0, 1, 3 and 4 are cleared and ignored, so only the other bits count as
                     // a visible note. For example, 0x1B becomes 0, so the result is false, and
                     // 0x04 stays, so the result is true.
@@ -427,9 +427,9 @@ namespace KwlInbetriebnahme.Generic
                 try
                 {
                     // The value is refreshed from the device before it is checked.
-                    dev.Parameters[(ushort)300].ReadFromDevice();
+                    dev.Parameters[300].ReadFromDevice();
 
-                    byte error = dev.Parameters[(ushort)300].ReadFromDevice<byte>((ushort)0);
+                    byte error = dev.Parameters[300].ReadFromDevice<byte>(0);
 
                     // Any non-zero error byte counts as an active error.
                     if (error != 0)
@@ -456,12 +456,12 @@ namespace KwlInbetriebnahme.Generic
             // like every read failure.
             try
             {
-                ushort AussenFilter = (ushort)dev.Parameters[(ushort)239].ReadFromDevice<ushort>((ushort)0);
-                ushort RaumFilter = (ushort)dev.Parameters[(ushort)232].ReadFromDevice<ushort>((ushort)0);
+                ushort AussenFilter = dev.Parameters[239].ReadFromDevice<ushort>(0);
+                ushort RaumFilter = dev.Parameters[232].ReadFromDevice<ushort>(0);
 
-                byte Kette4 = (byte)dev.Parameters[(ushort)243].ReadFromDevice<byte>((ushort)0);
-                byte Kette5 = (byte)dev.Parameters[(ushort)244].ReadFromDevice<byte>((ushort)0);
-                byte Kette3 = (byte)dev.Parameters[(ushort)242].ReadFromDevice<byte>((ushort)0);
+                byte Kette4 = dev.Parameters[243].ReadFromDevice<byte>(0);
+                byte Kette5 = dev.Parameters[244].ReadFromDevice<byte>(0);
+                byte Kette3 = dev.Parameters[242].ReadFromDevice<byte>(0);
 
                 // Kette4 alone makes the filter dirty. The Kette5 and Kette3 flags count only when
                 // the matching outer or room filter is present.
@@ -488,7 +488,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                byte SoleEwtSensor = (byte)dev.Parameters[(ushort)458].ReadFromDevice<byte>((ushort)0);
+                byte SoleEwtSensor = dev.Parameters[458].ReadFromDevice<byte>(0);
 
                 if (SoleEwtSensor != 0)
                     return true;
@@ -509,7 +509,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                ushort LuftEwtSensor = (ushort)dev.Parameters[(ushort)470].ReadFromDevice<ushort>((ushort)0);
+                ushort LuftEwtSensor = dev.Parameters[470].ReadFromDevice<ushort>(0);
 
                 if (LuftEwtSensor != 0)
                     return true;
@@ -530,7 +530,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                ushort Nachheizung = (ushort)dev.Parameters[(ushort)950].ReadFromDevice<ushort>((ushort)0);
+                ushort Nachheizung = dev.Parameters[950].ReadFromDevice<ushort>(0);
 
                 if (Nachheizung != 0)
                     return true;
@@ -546,7 +546,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                ushort Druckkonstanz = (ushort)dev.Parameters[(ushort)485].ReadFromDevice<ushort>((ushort)0);
+                ushort Druckkonstanz = dev.Parameters[485].ReadFromDevice<ushort>(0);
 
                 if (Druckkonstanz != 0)
                     return true;
@@ -567,7 +567,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                ushort FilterUeberwachung = (ushort)dev.Parameters[(ushort)465].ReadFromDevice<ushort>((ushort)0);
+                ushort FilterUeberwachung = dev.Parameters[465].ReadFromDevice<ushort>(0);
 
                 if (FilterUeberwachung != 0)
                     return true;
@@ -588,7 +588,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                ushort AussenFilter = (ushort)dev.Parameters[(ushort)239].ReadFromDevice<ushort>((ushort)0);
+                ushort AussenFilter = dev.Parameters[239].ReadFromDevice<ushort>(0);
 
                 if (AussenFilter != 0)
                     return true;
@@ -609,7 +609,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                ushort RaumFilter = (ushort)dev.Parameters[(ushort)232].ReadFromDevice<ushort>((ushort)0);
+                ushort RaumFilter = dev.Parameters[232].ReadFromDevice<ushort>(0);
 
                 if (RaumFilter != 0)
                     return true;
@@ -630,7 +630,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                byte zones = (byte)dev.Parameters[(ushort)961].ReadFromDevice<byte>((ushort)0);
+                byte zones = dev.Parameters[961].ReadFromDevice<byte>(0);
 
                 if (zones != 0)
                     return true;
@@ -653,7 +653,7 @@ namespace KwlInbetriebnahme.Generic
             {
                 // This reads the same parameter 830 as the time program type, treating any
                 // non-zero value as comfort mode. IstKomfortBdeVorhanden gives the same result.
-                ushort bdeMode = (ushort)dev.Parameters[(ushort)830].ReadFromDevice<ushort>((ushort)0);
+                ushort bdeMode = dev.Parameters[830].ReadFromDevice<ushort>(0);
 
                 if (bdeMode != 0)
                     return true;
@@ -674,7 +674,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                ushort Modbus = (ushort)dev.Parameters[(ushort)832].ReadFromDevice<ushort>((ushort)0);
+                ushort Modbus = dev.Parameters[832].ReadFromDevice<ushort>(0);
 
                 if (Modbus != 0)
                     return true;
@@ -695,7 +695,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                ushort Knx = (ushort)dev.Parameters[(ushort)750].ReadFromDevice<ushort>((ushort)0);
+                ushort Knx = dev.Parameters[750].ReadFromDevice<ushort>(0);
 
                 if (Knx != 0)
                     return true;
@@ -716,7 +716,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                ushort EnOcean = (ushort)dev.Parameters[(ushort)980].ReadFromDevice<ushort>((ushort)0);
+                ushort EnOcean = dev.Parameters[980].ReadFromDevice<ushort>(0);
 
                 if (EnOcean != 0)
                     return true;
@@ -738,7 +738,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                ushort bdeMode = (ushort)dev.Parameters[(ushort)830].ReadFromDevice<ushort>((ushort)0);
+                ushort bdeMode = dev.Parameters[830].ReadFromDevice<ushort>(0);
 
                 if (bdeMode != 0)
                     return true;
@@ -761,7 +761,7 @@ namespace KwlInbetriebnahme.Generic
             try
             {
                 // SubId 0 to 7 selects one of the eight EnOcean device slots of parameter 987.
-                uint EnOceanDev = (uint)dev.Parameters[(ushort)987].ReadFromDevice<uint>((ushort)SubId);
+                uint EnOceanDev = dev.Parameters[987].ReadFromDevice<uint>(SubId);
 
                 if (EnOceanDev != 0)
                     return true;
@@ -778,7 +778,7 @@ namespace KwlInbetriebnahme.Generic
             try
             {
                 // SubId 0 to 3 selects one of the four sensor slots of parameter 250.
-                ushort Sensor = (ushort)dev.Parameters[(ushort)250].ReadFromDevice<ushort>((ushort)SubId);
+                ushort Sensor = dev.Parameters[250].ReadFromDevice<ushort>(SubId);
 
                 if (Sensor != 0)
                     return true;
@@ -799,7 +799,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                ushort sensorVersion = (ushort)dev.Parameters[(ushort)1015].ReadFromDevice<ushort>((ushort)0);
+                ushort sensorVersion = dev.Parameters[1015].ReadFromDevice<ushort>(0);
 
                 // Only the exact value 2 counts. Any other value, including a later version, is
                 // false.
@@ -822,7 +822,7 @@ namespace KwlInbetriebnahme.Generic
         {
             try
             {
-                ushort deviceCode = (ushort)dev.Parameters[(ushort)93].ReadFromDevice<ushort>((ushort)0);
+                ushort deviceCode = dev.Parameters[93].ReadFromDevice<ushort>(0);
 
                 // Any non-zero device code is treated as WS170 here.
                 if (deviceCode == 0)
@@ -847,7 +847,7 @@ namespace KwlInbetriebnahme.Generic
                 return false;
             try
             {
-                ushort function = (ushort)dev.Parameters[(ushort)524].ReadFromDevice<ushort>((ushort)0);
+                ushort function = dev.Parameters[524].ReadFromDevice<ushort>(0);
 
                 // Only function value 4 enables the potential-free reheater.
                 if (function != 4)

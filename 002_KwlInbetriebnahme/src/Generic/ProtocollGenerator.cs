@@ -72,7 +72,7 @@ namespace KwlInbetriebnahme.Generic
 			ConnectedDevice.ReadAllParameterValues(true);
 			// Parameter 94 supplies the serial number used in the file name, in the factory
 			// dataset lookup and on the first page.
-			var p = ConnectedDevice.Parameters[(ushort)94];
+			var p = ConnectedDevice.Parameters[94];
 			FileName = "KWL - ";
 			FileName += p.RawValue() + " - ";
 			if (pAbschlussInfo.IstInbetriebnahme) FileName += (App.Instance.TryFindResource("Inbetriebnahme") as string) + " ";

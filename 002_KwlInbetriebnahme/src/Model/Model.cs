@@ -367,7 +367,7 @@ namespace KwlInbetriebnahme.Model
 			{
 				// This is parameter 4 subindex 0, the same command parameter used by the factory
 				// upload. Here "1" is written; StoreParameterToNVRam writes "2".
-				this.Device.WriteToDevice((ushort)4, (ushort)0, "1");
+				this.Device.WriteToDevice(4, 0, "1");
 			}
 		}
 
@@ -375,7 +375,7 @@ namespace KwlInbetriebnahme.Model
 		{
 			if (this.Device != null)
 			{
-				this.Device.WriteToDevice((ushort)4, (ushort)0, "2");
+				this.Device.WriteToDevice(4, 0, "2");
 			}
 		}
 
@@ -524,7 +524,7 @@ namespace KwlInbetriebnahme.Model
 					finally
 					{
 						if (fs != null)
-							((IDisposable)fs).Dispose();
+							fs.Dispose();
 					}
 				}
 			}catch(Exception ex)

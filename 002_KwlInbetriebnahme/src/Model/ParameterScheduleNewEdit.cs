@@ -237,8 +237,8 @@ namespace KwlInbetriebnahme.Model
             // the index wraps every 84 bytes, after seven days.
             for (uint i = 0; i < testByteArray.Length; i++)
             {
-                uint segIndex = (uint)(((i / 2) % 6));
-                uint index = (uint)((i / 12) % 7);
+                uint segIndex = (i / 2) % 6;
+                uint index = (i / 12) % 7;
                 // The first half of the byte buffer fills ZpType[0] and the second half fills
                 // ZpType[1]. With two programs of 7 days × 6 segments × 2 bytes, the buffer is 168
                 // bytes (42 uints), so byte 84 starts ZpType[1], day 0.
@@ -273,8 +273,8 @@ namespace KwlInbetriebnahme.Model
             // fill the write file struct with the original data
             for (uint i = 0; i < testByteArray.Length; i++)
             {
-                uint segIndex = (uint)(((i / 2) % 6));
-                uint tagIndex = (uint)((i / 12) % 7);
+                uint segIndex = (i / 2) % 6;
+                uint tagIndex = (i / 12) % 7;
                 uint zpIndex = (uint)((i) / (testByteArray.Length / 2));
                 writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].StartZeit = testByteArray[i];
                 writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].ZpModus = testByteArray[i + 1];
@@ -299,8 +299,8 @@ namespace KwlInbetriebnahme.Model
             // apply the modified values
             for (uint i = 0; i < testByteArray.Length; i++)
             {
-                uint segIndex = (uint)(((i / 2) % 6));
-                uint tagIndex = (uint)((i / 12) % 7);
+                uint segIndex = (i / 2) % 6;
+                uint tagIndex = (i / 12) % 7;
                 uint zpIndex = (uint)((i) / (testByteArray.Length / 2));
                 testByteArray[i] = writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].StartZeit;
                 testByteArray[i + 1] = writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].ZpModus;

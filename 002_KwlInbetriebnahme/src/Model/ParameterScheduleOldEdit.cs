@@ -203,7 +203,7 @@ namespace KwlInbetriebnahme.Model
             {
                 data = dev.Parameters[549].ReadFromDevice<uint>();
                 byte[] ZPdata = new byte[data.Length * 4];
-                Buffer.BlockCopy(data, 0, ZPdata, 0, (int)ZPdata.Length);
+                Buffer.BlockCopy(data, 0, ZPdata, 0, ZPdata.Length);
 
                 // Bytes come from the uint array in machine byte order. Example: byte 50 is
                 // segment 0 of day 4, since 50/3 = 16 and 16 % 4 = 0, while 50/12 = 4.
@@ -240,7 +240,7 @@ namespace KwlInbetriebnahme.Model
             // written back unchanged.
             data = dev.Parameters[549].ReadFromDevice<uint>();
             byte[] readData = new byte[data.Length * 4];
-            Buffer.BlockCopy(data, 0, readData, 0, (int)readData.Length);
+            Buffer.BlockCopy(data, 0, readData, 0, readData.Length);
             // Fewer than 3 bytes cannot hold a segment, so nothing is written.
             if (readData.Length<3) return;
 
@@ -284,7 +284,7 @@ namespace KwlInbetriebnahme.Model
             }
             // Copies the bytes back into the original uint array so the written size matches
             // what was read.
-            Buffer.BlockCopy(readData, 0, data, 0, (int)readData.Length);
+            Buffer.BlockCopy(readData, 0, data, 0, readData.Length);
             dev.Parameters[549].WriteToDevice<uint>(data);
 
         }

@@ -630,7 +630,7 @@ namespace KwlInbetriebnahme.Model
             System.Threading.Thread.Sleep(500);
             dev.Parameters[92].WriteToDevice<ushort>((ushort)this.SelectedTime.Minutes, 4);
             System.Threading.Thread.Sleep(500);
-            dev.Parameters[92].WriteToDevice<ushort>((ushort)0, 5);
+            dev.Parameters[92].WriteToDevice<ushort>(0, 5);
             System.Threading.Thread.Sleep(500);
         }
         public override void ReadFromDevice(Device dev, ParameterCrawler crawler)

@@ -161,7 +161,7 @@ namespace KwlInbetriebnahme.Model
     private string CreateActNameStringEnOcean(Device dev, UInt16 SubId, ParameterCrawler crawler)
     {
       crawler.ReadFromDevice(980); // Conected 
-      string Conect = crawler.RawValue(980, (UInt16)0, false);
+      string Conect = crawler.RawValue(980, 0, false);
       UInt16 C = 0;
       UInt16.TryParse(Conect, out C);
 
@@ -245,7 +245,7 @@ namespace KwlInbetriebnahme.Model
     private string CreateActValueStringEnOcean(Device dev, UInt16 SubId, ParameterCrawler crawler)
     {
       crawler.ReadFromDevice(980); // Connected
-      string Conect = crawler.RawValue(980, (UInt16)0, false);
+      string Conect = crawler.RawValue(980, 0, false);
       UInt16 C = 0;
       UInt16.TryParse(Conect, out C);
 

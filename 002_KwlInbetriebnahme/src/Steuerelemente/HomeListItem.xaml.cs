@@ -15,7 +15,7 @@ namespace KwlInbetriebnahme.Steuerelemente
         public static DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(object), typeof(HomeListItem));
         public object Content
         {
-            get { return (object)GetValue(ContentProperty); }
+            get { return GetValue(ContentProperty); }
             set { SetValue(ContentProperty, value); }
         }
 

@@ -16,7 +16,7 @@ namespace KwlInbetriebnahme.Steuerelemente
         public static DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(object), typeof(ZpDaySelectionItem));
         public object Content
         {
-            get { return (object)GetValue(ContentProperty); }
+            get { return GetValue(ContentProperty); }
             set { SetValue(ContentProperty, value); }
         }
         public ZpDaySelectionItem()
