@@ -197,7 +197,7 @@ namespace KwlInbetriebnahme.Model
 					// any file.
 					if (para.GetType() == typeof(ParameterInbetriebnahmeAbschluss))
 					{
-						ParameterInbetriebnahmeAbschluss temp = para as ParameterInbetriebnahmeAbschluss;
+						ParameterInbetriebnahmeAbschluss abschluss = para as ParameterInbetriebnahmeAbschluss;
 						System.Windows.Forms.FolderBrowserDialog folderDlg = new System.Windows.Forms.FolderBrowserDialog();   //declare and initialise the folderbrowserdialog folderDlg
 						folderDlg.Description = "Speicherpfad auswählen";   //set the Windowletter of the folderbrowserdialog so the User knows whats this about
 						DialogResult result = folderDlg.ShowDialog();   //shows the folderbrowserdialog and saves the result in the declared variable
@@ -205,7 +205,7 @@ namespace KwlInbetriebnahme.Model
 						{
 							return;
 						}
-						ProtocollGenerator generator = new ProtocollGenerator(Device, folderDlg.SelectedPath, temp);
+						ProtocollGenerator generator = new ProtocollGenerator(Device, folderDlg.SelectedPath, abschluss);
 						foreach (ParameterBase x in CompleteParameterList)
 							generator.AddParameterListElement(x);
 						generator.CreateProtocollPdfAndDataset();
@@ -220,37 +220,35 @@ namespace KwlInbetriebnahme.Model
 			{
 				FactorySettingsUpdateProgress progress = new FactorySettingsUpdateProgress();
 
-				// Despite its name, err stays true only if every parameter lookup succeeded. It is not
-				// an error flag.
-				bool err = true;
+				bool parametersFound = true;
 				ushort datacnt = 0;
 
 				HERMES.Interface.Parameter p_msk_ctrl;
-				err &= this.Device.Parameters.TryGetValue(2003, out p_msk_ctrl);
+				parametersFound &= this.Device.Parameters.TryGetValue(2003, out p_msk_ctrl);
 
 				HERMES.Interface.Parameter p_array_data_cnt;
-				err &= this.Device.Parameters.TryGetValue(2004, out p_array_data_cnt);
+				parametersFound &= this.Device.Parameters.TryGetValue(2004, out p_array_data_cnt);
 
 				HERMES.Interface.Parameter p_pid;
-				err &= this.Device.Parameters.TryGetValue(2000, out p_pid);
+				parametersFound &= this.Device.Parameters.TryGetValue(2000, out p_pid);
 
 				HERMES.Interface.Parameter p_psubid;
-				err &= this.Device.Parameters.TryGetValue(2001, out p_psubid);
+				parametersFound &= this.Device.Parameters.TryGetValue(2001, out p_psubid);
 
 				HERMES.Interface.Parameter p_setting;
-				err &= this.Device.Parameters.TryGetValue(2002, out p_setting);
+				parametersFound &= this.Device.Parameters.TryGetValue(2002, out p_setting);
 
 				HERMES.Interface.Parameter p_command;
-				err &= this.Device.Parameters.TryGetValue(4, out p_command);
+				parametersFound &= this.Device.Parameters.TryGetValue(4, out p_command);
 
 				HERMES.Interface.Parameter p_serial;
-				err &= this.Device.Parameters.TryGetValue(94, out p_serial);
+				parametersFound &= this.Device.Parameters.TryGetValue(94, out p_serial);
 
 				// Raised before any check, so OnFactoryDatasetUploadProgressChange must have a handler
 				// or this call throws.
 				OnFactoryDatasetUploadProgressChange.Invoke(progress, EventArgs.Empty);
 
-				if (err == true)
+				if (parametersFound == true)
 				{
 					// clear array
 					byte array_size = p_array_data_cnt.ReadFromDevice<byte>(0);
@@ -414,16 +412,16 @@ namespace KwlInbetriebnahme.Model
 				ZipArchive archive = new ZipArchive(cStream, ZipArchiveMode.Read);
 				foreach (ZipArchiveEntry entry in archive.Entries)
 				{
-					BinaryReader Stream = new BinaryReader(entry.Open(), Encoding.UTF7);
+					BinaryReader entryReader = new BinaryReader(entry.Open(), Encoding.UTF7);
 					// entry.Length is the uncompressed size, so the whole entry is read into
 					// memory at once.
-					MemoryStream binReader = new MemoryStream(Stream.ReadBytes((int)entry.Length));
-					StreamReader reader = new StreamReader(binReader, Encoding.UTF7);
+					MemoryStream entryData = new MemoryStream(entryReader.ReadBytes((int)entry.Length));
+					StreamReader reader = new StreamReader(entryData, Encoding.UTF7);
 					XmlSerializer serializer = new XmlSerializer(typeof(Model));
-					Model temp = (Model)serializer.Deserialize(reader);
+					Model entryModel = (Model)serializer.Deserialize(reader);
 					reader.Close();
 
-					foreach (ParameterBase para in temp.CompleteParameterList)
+					foreach (ParameterBase para in entryModel.CompleteParameterList)
 					{
 						loadedModel.CompleteParameterList.Add(para);
 						foreach (ParameterVisibilityDependency dependency in para.VisibilityDependency)
@@ -469,20 +467,18 @@ namespace KwlInbetriebnahme.Model
 			// instead of returning an empty model.
 			files.AddRange(Directory.GetFiles(path));
 			string name;
-			string truePath;
 			try
 			{
 
 				foreach (string p in files)
 				{
-					FileInfo temp = new FileInfo(p);
+					FileInfo fileInfo = new FileInfo(p);
 					// The extension test is case-sensitive, so a file named ".XML" is skipped.
-					if (temp.Extension != ".xml") continue;
+					if (fileInfo.Extension != ".xml") continue;
 					var fs = new FileStream(p, FileMode.Open, FileAccess.Read);
 					try
 					{
 						name = fs.Name;
-						truePath = p;
 						bool Error = false;
 						XmlSerializer serializer = new XmlSerializer(typeof(Model));
 						try
@@ -553,8 +549,8 @@ namespace KwlInbetriebnahme.Model
 					ushort groupIDCount = 10000;
 					foreach (string p in folder)
 					{
-						DirectoryInfo temp = new DirectoryInfo(p);
-						if (temp.Attributes.HasFlag(FileAttributes.Hidden)) continue;
+						DirectoryInfo folderInfo = new DirectoryInfo(p);
+						if (folderInfo.Attributes.HasFlag(FileAttributes.Hidden)) continue;
 						List<string> files = new List<string>();
 						files.AddRange(Directory.GetFiles(p));
 						
@@ -564,59 +560,59 @@ namespace KwlInbetriebnahme.Model
                         {
 							groupIDCount++;
 
-							ParameterGroup temp1 = new ParameterGroup();
-							temp1.GroupId = groupIDCount;
-							temp1.BaseGroupId = 10000;
-							temp1.Name = temp.Name;
-							temp1.RawValue = "";
-							temp1.IconPath = "../Bilder/anleitung.png";
+							ParameterGroup group = new ParameterGroup();
+							group.GroupId = groupIDCount;
+							group.BaseGroupId = 10000;
+							group.Name = folderInfo.Name;
+							group.RawValue = "";
+							group.IconPath = "../Bilder/anleitung.png";
 							// One dependency instance is shared by the group and all of its
 							// entries, in all three dependency lists.
-							Generic.ParameterVisibilityDependency depen = new Generic.ParameterVisibilityDependency();
-							depen.Identifier = "TestTrue";
-							temp1.EnabledDependency = new List<ParameterVisibilityDependency>();
-							temp1.EnabledStyleDependency = new List<ParameterVisibilityDependency>();
-							temp1.VisibilityDependency = new List<ParameterVisibilityDependency>();
-							temp1.EnabledDependency.Add(depen);
-							temp1.EnabledStyleDependency.Add(depen);
-							temp1.VisibilityDependency.Add(depen);
+							Generic.ParameterVisibilityDependency alwaysTrue = new Generic.ParameterVisibilityDependency();
+							alwaysTrue.Identifier = "TestTrue";
+							group.EnabledDependency = new List<ParameterVisibilityDependency>();
+							group.EnabledStyleDependency = new List<ParameterVisibilityDependency>();
+							group.VisibilityDependency = new List<ParameterVisibilityDependency>();
+							group.EnabledDependency.Add(alwaysTrue);
+							group.EnabledStyleDependency.Add(alwaysTrue);
+							group.VisibilityDependency.Add(alwaysTrue);
 							for (int i = 0; i < files.Count; i++)
 							{
-								FileInfo temp2 = new FileInfo(files[i]);
-								if (temp2.Attributes.HasFlag(FileAttributes.Hidden)) continue;
-								if (temp2.Extension != ".pdf") continue;
-								ParameterVirtualMultiState temp3 = new ParameterVirtualMultiState();
-								temp3.GroupId = groupIDCount;
+								FileInfo fileInfo = new FileInfo(files[i]);
+								if (fileInfo.Attributes.HasFlag(FileAttributes.Hidden)) continue;
+								if (fileInfo.Extension != ".pdf") continue;
+								ParameterVirtualMultiState document = new ParameterVirtualMultiState();
+								document.GroupId = groupIDCount;
 								// Replace removes every occurrence of the extension text in the
 								// name, not only the trailing one.
-								temp3.Name = temp2.Name.Replace(temp2.Extension,"");
-								temp3.RawValue = "";
-								temp3.Identifier = "Anleitung";
-								temp3.FallbackValue = temp3.Name;
-								temp3.EditText = temp3.Name + " " + (App.Instance.TryFindResource("anzeigen")?.ToString());
-								temp3.IconPath = "../Bilder/anleitung.png";
-								temp3.EnabledDependency = new List<ParameterVisibilityDependency>();
-								temp3.EnabledStyleDependency = new List<ParameterVisibilityDependency>();
-								temp3.VisibilityDependency = new List<ParameterVisibilityDependency>();
-								temp3.EnabledDependency.Add(depen);
-								temp3.EnabledStyleDependency.Add(depen);
-								temp3.VisibilityDependency.Add(depen);
-								temp3.ParameterStates = new List<ParameterValueState>();
-								ParameterValueState item1 = new ParameterValueState();
-								ParameterValueState item2 = new ParameterValueState();
+								document.Name = fileInfo.Name.Replace(fileInfo.Extension,"");
+								document.RawValue = "";
+								document.Identifier = "Anleitung";
+								document.FallbackValue = document.Name;
+								document.EditText = document.Name + " " + (App.Instance.TryFindResource("anzeigen")?.ToString());
+								document.IconPath = "../Bilder/anleitung.png";
+								document.EnabledDependency = new List<ParameterVisibilityDependency>();
+								document.EnabledStyleDependency = new List<ParameterVisibilityDependency>();
+								document.VisibilityDependency = new List<ParameterVisibilityDependency>();
+								document.EnabledDependency.Add(alwaysTrue);
+								document.EnabledStyleDependency.Add(alwaysTrue);
+								document.VisibilityDependency.Add(alwaysTrue);
+								document.ParameterStates = new List<ParameterValueState>();
+								ParameterValueState yesState = new ParameterValueState();
+								ParameterValueState noState = new ParameterValueState();
 
 								// The "ja" state keys on the PDF's full path, and the empty key
 								// maps to "nein". A resource that is not found gives a null value.
-								item1.Key = files[i];
-								item2.Key = "";
-								item2.Value = App.Instance.TryFindResource("nein") as string;
-								item1.Value = App.Instance.TryFindResource("ja") as string;
-								temp3.ParameterStates.Add(item1);
-								temp3.ParameterStates.Add(item2);
+								yesState.Key = files[i];
+								noState.Key = "";
+								noState.Value = App.Instance.TryFindResource("nein") as string;
+								yesState.Value = App.Instance.TryFindResource("ja") as string;
+								document.ParameterStates.Add(yesState);
+								document.ParameterStates.Add(noState);
 
-								loadedModel.CompleteParameterList.Add(temp3);
+								loadedModel.CompleteParameterList.Add(document);
 							}
-							loadedModel.CompleteParameterList.Add(temp1);
+							loadedModel.CompleteParameterList.Add(group);
                         }
 					}
 				}
