@@ -78,12 +78,6 @@ namespace KwlInbetriebnahme.Model
         {
             ZeitprogrammOld storeZP = new ZeitprogrammOld();
 
-            int i = 0;
-            if (this.Identifier == "Winter")
-                i = 0;
-            else
-                i = 1;
-
             // The whole schedule is read first and only the selected days are replaced, so
             // unselected days are written back with the values the device already holds.
             uint[] readValue = dev.Parameters[549].ReadFromDevice<uint>();
@@ -179,14 +173,7 @@ namespace KwlInbetriebnahme.Model
         {
             ZeitprogrammNew storeZP = new ZeitprogrammNew();
 
-            int i = 0;
-            if (this.Identifier == "Regelzeitprogramm")
-                i = 0;
-            else
-                i = 1;
-
-            uint[] readValue = new uint[1];
-            readValue = dev.Parameters[549].ReadFromDevice<uint>();
+            uint[] readValue = dev.Parameters[549].ReadFromDevice<uint>();
             // Nothing is written when the device returns no data.
             if (readValue.Length == 0)
                 return;

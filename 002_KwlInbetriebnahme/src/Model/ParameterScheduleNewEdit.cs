@@ -141,20 +141,20 @@ namespace KwlInbetriebnahme.Model
         {
             get
             {
-                bool[] bla = new bool[7];
+                bool[] selectedDays = new bool[7];
                 List<ParameterValueStateSelection> selections = new List<ParameterValueStateSelection>();
                 selections.AddRange(ParameterStatesSelection.Where(x => x.Selected));
                 foreach (ParameterValueStateSelection selection in selections)
                 {
                     int tag;
                     int.TryParse(selection.Key, out tag);
-                    if(tag < bla.Length)
+                    if(tag < selectedDays.Length)
                         if(tag >= 0)
                         {
-                            bla[tag] = true;
+                            selectedDays[tag] = true;
                         }
                 }
-                return bla;
+                return selectedDays;
             }
             set {
                 _auswahlTageBoolean = value;
@@ -165,7 +165,7 @@ namespace KwlInbetriebnahme.Model
         {
             get
             {
-                string bla = "";
+                string days = "";
                 List<ParameterValueStateSelection> selections = new List<ParameterValueStateSelection>();
                 selections.AddRange(ParameterStatesSelection.Where(x => x.Selected));
                 // When more than three days are chosen, each one is shown by its short resource
@@ -176,16 +176,16 @@ namespace KwlInbetriebnahme.Model
                     for (int i = 0; i < selections.Count; i++)
                     {
                         if (i != 0)
-                            bla += ",";
+                            days += ",";
                         switch (selections[i].Key)
                         {
-                            case "0": bla += App.Instance.TryFindResource("SonntagKurz") as string; break;
-                            case "1": bla += App.Instance.TryFindResource("MontagKurz") as string; break;
-                            case "2": bla += App.Instance.TryFindResource("DienstagKurz") as string; break;
-                            case "3": bla += App.Instance.TryFindResource("MittwochKurz") as string; break;
-                            case "4": bla += App.Instance.TryFindResource("DonnerstagKurz") as string; break;
-                            case "5": bla += App.Instance.TryFindResource("FreitagKurz") as string; break;
-                            case "6": bla += App.Instance.TryFindResource("SamstagKurz") as string; break;
+                            case "0": days += App.Instance.TryFindResource("SonntagKurz") as string; break;
+                            case "1": days += App.Instance.TryFindResource("MontagKurz") as string; break;
+                            case "2": days += App.Instance.TryFindResource("DienstagKurz") as string; break;
+                            case "3": days += App.Instance.TryFindResource("MittwochKurz") as string; break;
+                            case "4": days += App.Instance.TryFindResource("DonnerstagKurz") as string; break;
+                            case "5": days += App.Instance.TryFindResource("FreitagKurz") as string; break;
+                            case "6": days += App.Instance.TryFindResource("SamstagKurz") as string; break;
                         }
                     }
                 }
@@ -194,11 +194,11 @@ namespace KwlInbetriebnahme.Model
                     for (int i = 0; i < selections.Count; i++)
                     {
                         if (i != 0)
-                            bla += ",";
-                        bla += selections[i].Value;
+                            days += ",";
+                        days += selections[i].Value;
                     }
                 }
-                return bla;
+                return days;
             }
         }
         public string Zone1Text { get => App.Instance.TryFindResource("Zone1") as string; }
@@ -227,26 +227,26 @@ namespace KwlInbetriebnahme.Model
             if (dev == null)
                 return;
 
-            uint[] bla = crawler.ReadFromDevice<uint>(549);
+            uint[] scheduleWords = crawler.ReadFromDevice<uint>(549);
             // Buffer.BlockCopy takes the bytes in memory order, so byte order follows the host. On
             // the usual little-endian host, the low byte of each uint becomes the first StartZeit.
-            Byte[] testByteArray = new Byte[bla.Length * 4];
-            Buffer.BlockCopy(bla, 0, testByteArray, 0, testByteArray.Length);
+            Byte[] scheduleBytes = new Byte[scheduleWords.Length * 4];
+            Buffer.BlockCopy(scheduleWords, 0, scheduleBytes, 0, scheduleBytes.Length);
             // Each segment takes two bytes, StartZeit then ZpModus, so i advances by two per pass
             // (the loop step plus the i++ below). Twelve bytes make one day of six segments, and
             // the index wraps every 84 bytes, after seven days.
-            for (uint i = 0; i < testByteArray.Length; i++)
+            for (uint i = 0; i < scheduleBytes.Length; i++)
             {
                 uint segIndex = (i / 2) % 6;
                 uint index = (i / 12) % 7;
                 // The first half of the byte buffer fills ZpType[0] and the second half fills
                 // ZpType[1]. With two programs of 7 days × 6 segments × 2 bytes, the buffer is 168
                 // bytes (42 uints), so byte 84 starts ZpType[1], day 0.
-                uint zpIndex = (uint)((i) / (testByteArray.Length / 2));
-                ZeitprogrammDaten.ZpType[zpIndex].Tag[index].Segment[segIndex].StartZeit = testByteArray[i];
+                uint zpIndex = (uint)((i) / (scheduleBytes.Length / 2));
+                ZeitprogrammDaten.ZpType[zpIndex].Tag[index].Segment[segIndex].StartZeit = scheduleBytes[i];
                 // This reads i + 1, so the byte count must be even. Because it comes from whole
                 // uints, it always is.
-                ZeitprogrammDaten.ZpType[zpIndex].Tag[index].Segment[segIndex].ZpModus = testByteArray[i + 1];
+                ZeitprogrammDaten.ZpType[zpIndex].Tag[index].Segment[segIndex].ZpModus = scheduleBytes[i + 1];
                 i++;
             }
         }
@@ -262,22 +262,20 @@ namespace KwlInbetriebnahme.Model
             else
                 index = 1;
 
-            // This placeholder is replaced by the device read below.
-            uint[] bla = new uint[1];
             // Any exception, whether from this read, the indexing or the write, goes to the
             // caller.
-            bla = dev.Parameters[549].ReadFromDevice<uint>();
-            Byte[] testByteArray = new Byte[bla.Length * 4];
-            Buffer.BlockCopy(bla, 0, testByteArray, 0, testByteArray.Length);
+            uint[] scheduleWords = dev.Parameters[549].ReadFromDevice<uint>();
+            Byte[] scheduleBytes = new Byte[scheduleWords.Length * 4];
+            Buffer.BlockCopy(scheduleWords, 0, scheduleBytes, 0, scheduleBytes.Length);
 
             // fill the write file struct with the original data
-            for (uint i = 0; i < testByteArray.Length; i++)
+            for (uint i = 0; i < scheduleBytes.Length; i++)
             {
                 uint segIndex = (i / 2) % 6;
                 uint tagIndex = (i / 12) % 7;
-                uint zpIndex = (uint)((i) / (testByteArray.Length / 2));
-                writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].StartZeit = testByteArray[i];
-                writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].ZpModus = testByteArray[i + 1];
+                uint zpIndex = (uint)((i) / (scheduleBytes.Length / 2));
+                writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].StartZeit = scheduleBytes[i];
+                writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].ZpModus = scheduleBytes[i + 1];
                 i++;
             }
 
@@ -297,20 +295,20 @@ namespace KwlInbetriebnahme.Model
             }
 
             // apply the modified values
-            for (uint i = 0; i < testByteArray.Length; i++)
+            for (uint i = 0; i < scheduleBytes.Length; i++)
             {
                 uint segIndex = (i / 2) % 6;
                 uint tagIndex = (i / 12) % 7;
-                uint zpIndex = (uint)((i) / (testByteArray.Length / 2));
-                testByteArray[i] = writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].StartZeit;
-                testByteArray[i + 1] = writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].ZpModus;
+                uint zpIndex = (uint)((i) / (scheduleBytes.Length / 2));
+                scheduleBytes[i] = writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].StartZeit;
+                scheduleBytes[i + 1] = writeFile.ZpType[zpIndex].Tag[tagIndex].Segment[segIndex].ZpModus;
                 i++;
             }
             // This copies the edited bytes back into the same uint array, keeping the block
             // length, so the device gets exactly as many words as it returned.
-            Buffer.BlockCopy(testByteArray, 0, bla, 0, testByteArray.Length);
+            Buffer.BlockCopy(scheduleBytes, 0, scheduleWords, 0, scheduleBytes.Length);
             // Write the thing to the device
-            dev.Parameters[549].WriteToDevice(bla);
+            dev.Parameters[549].WriteToDevice(scheduleWords);
         }
 
         public void CreateGraphDataFromSchedule(ZeitprogrammNewTag Tag)

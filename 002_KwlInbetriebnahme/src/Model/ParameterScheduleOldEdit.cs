@@ -198,7 +198,7 @@ namespace KwlInbetriebnahme.Model
 
             // Each day holds 4 segments of 3 bytes (start, end, fan level), 12 bytes per day; the
             // first half of the buffer is season 0 and the second half season 1.
-            uint[] data = new uint[1]; // data to parse for most recent zeitprogramme
+            uint[] data; // data to parse for most recent zeitprogramme
             try
             {
                 data = dev.Parameters[549].ReadFromDevice<uint>();
@@ -226,12 +226,12 @@ namespace KwlInbetriebnahme.Model
         public override void WriteToDevice(Device dev)
         {
             ZeitprogrammOld tmpZp = new ZeitprogrammOld();
-            int High=0;
-            uint[] data = new uint[1];
+            int editedSeason=0;
+            uint[] data;
             if (Identifier == "Winter")
-                High = 0;
+                editedSeason = 0;
             else
-                High = 1;
+                editedSeason = 1;
            
 
 
@@ -264,9 +264,9 @@ namespace KwlInbetriebnahme.Model
                 {
                     for (int j = 0; j < 4; j++)
                     {
-                        tmpZp.Jahreszeit[High].Tag[n].Segment[j].StartZeit = StoreZp.Tag.Segment[j].StartZeit;
-                        tmpZp.Jahreszeit[High].Tag[n].Segment[j].EndZeit = StoreZp.Tag.Segment[j].EndZeit;
-                        tmpZp.Jahreszeit[High].Tag[n].Segment[j].Luftstufe = StoreZp.Tag.Segment[j].Luftstufe;
+                        tmpZp.Jahreszeit[editedSeason].Tag[n].Segment[j].StartZeit = StoreZp.Tag.Segment[j].StartZeit;
+                        tmpZp.Jahreszeit[editedSeason].Tag[n].Segment[j].EndZeit = StoreZp.Tag.Segment[j].EndZeit;
+                        tmpZp.Jahreszeit[editedSeason].Tag[n].Segment[j].Luftstufe = StoreZp.Tag.Segment[j].Luftstufe;
                     }
                 }
             }
