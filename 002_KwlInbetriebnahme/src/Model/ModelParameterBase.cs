@@ -222,9 +222,7 @@ namespace KwlInbetriebnahme.Model
         // subscribers are therefore shared between the copy and the original.
         public ParameterBase ShallowCopy()
         {
-            ParameterBase rp = (ParameterBase)this.MemberwiseClone();
-
-            return rp;
+            return (ParameterBase)this.MemberwiseClone();
         }
     }
 
@@ -610,12 +608,10 @@ namespace KwlInbetriebnahme.Model
         {
             get
             {
-                bool dummy = true;
-                return dummy;
+                return true;
             }
             set
             {
-                bool dummy = value;
             }
         }
 

@@ -72,8 +72,7 @@ namespace KwlInbetriebnahme.Model
         {
             get
             {
-                string value = "";
-                return value;
+                return "";
             }
         }
         #endregion Value
@@ -101,25 +100,23 @@ namespace KwlInbetriebnahme.Model
         {
             get
             {
-                string value = "";
                 // Expects at least two parts. With the default timestamp " | ", for example "5|2|
                 // | ", Split returns four parts.
                 string[] tmp = RawValue.Split('|');
                 if (tmp != null)
                 {
-                    ushort errrorId, errorSubId;
-                    ushort.TryParse(tmp[0], out errrorId);
+                    ushort errorId, errorSubId;
+                    ushort.TryParse(tmp[0], out errorId);
                     ushort.TryParse(tmp[1], out errorSubId);
 
                     foreach (ErrorDefinition item in this.ErrorList)
                     {
-                        if (item.ErrorId == errrorId && item.ErrorSubId == errorSubId)
+                        if (item.ErrorId == errorId && item.ErrorSubId == errorSubId)
                         {
                             // Reading Value also sets IsConfirmable, so it reflects the error last
                             // looked up here.
                             this.IsConfirmable = item.IsConfirmable;
-                            value = item.ErrorText;
-                            return value;
+                            return item.ErrorText;
                         }
                     }
                 }
@@ -138,11 +135,9 @@ namespace KwlInbetriebnahme.Model
         {
             get
             {
-                string value = "";
                 string[] tmp = RawValue.Split('|');
                 // Third part of RawValue. For the default timestamp this is " ".
-                value = tmp[2];
-                return value;
+                return tmp[2];
             }
         }
 

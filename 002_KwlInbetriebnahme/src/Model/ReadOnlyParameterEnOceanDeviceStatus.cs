@@ -271,8 +271,7 @@ namespace KwlInbetriebnahme.Model
                 if (idTest != 0)
                 {
 
-                    string ret = (App.Instance.TryFindResource("DeviceID") as string) + $@" {idTest:X8}";
-                    return ret;
+                    return (App.Instance.TryFindResource("DeviceID") as string) + $@" {idTest:X8}";
                 }
             }
 
@@ -420,8 +419,8 @@ namespace KwlInbetriebnahme.Model
             DeviceStatus = crawler.ReadFromDevice<byte>(992, SubId);
 
 
-            string RawValue = CreateValueString(Identifier, dev, crawler);
-            string Name = CreateNameString(Identifier, dev, crawler);
+            string value = CreateValueString(Identifier, dev, crawler);
+            string name = CreateNameString(Identifier, dev, crawler);
 
             
             // App.Current is null outside a running WPF application, so RawValue and Name are then
@@ -432,8 +431,8 @@ namespace KwlInbetriebnahme.Model
                 {
                     // RawValue and Name are set on the UI thread because they are bound;
                     // exceptions from the dispatcher are swallowed and the old values kept.
-                    App.Current.Dispatcher.Invoke(new Action(() => this.RawValue = RawValue));
-                    App.Current.Dispatcher.Invoke(new Action(() => this.Name = Name));
+                    App.Current.Dispatcher.Invoke(new Action(() => this.RawValue = value));
+                    App.Current.Dispatcher.Invoke(new Action(() => this.Name = name));
                 }
                 catch
                 {

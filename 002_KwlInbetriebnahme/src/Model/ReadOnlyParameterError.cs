@@ -44,22 +44,20 @@ namespace KwlInbetriebnahme.Model
     {
       get 
       {
-        string text = "";
-        string[] array = RawValue.Split('|');
-        if (array != null && array.Length >= 3)
+        string[] parts = RawValue.Split('|');
+        if (parts != null && parts.Length >= 3)
         {
           UInt16 ErrorID;
-          UInt16.TryParse(array[0], out ErrorID);
+          UInt16.TryParse(parts[0], out ErrorID);
           UInt16 ErrorSubID;
-          UInt16.TryParse(array[1], out ErrorSubID);
+          UInt16.TryParse(parts[1], out ErrorSubID);
           UInt32 ErrorDt;
-          UInt32.TryParse(array[2], out ErrorDt);
+          UInt32.TryParse(parts[2], out ErrorDt);
           foreach (ErrorDefinition definition in ErrorList)
           {
             if (definition.ErrorId == ErrorID && definition.ErrorSubId == ErrorSubID)
             {
-              text = definition.ErrorText;
-              return text + "  " + GetErrorDTString(ErrorDt);
+              return definition.ErrorText + "  " + GetErrorDTString(ErrorDt);
             }
           }
         }
@@ -70,21 +68,21 @@ namespace KwlInbetriebnahme.Model
 
     /// <summary>
     /// Low 16 bits hold the date: bits 0-6 year since 2000, 7-10 month, 11-15 day. High 16 bits:
-    /// bits 16-21 go to "sec" and 22-26 to hour, and are printed as hh:mm.
+    /// bits 16-21 hold the minute and 22-26 the hour, and are printed as hh:mm.
     /// </summary>
     private string GetErrorDTString(UInt32 DT)
     {
-      UInt32 sec = (DT >> 16) & 0b111111;
+      UInt32 minute = (DT >> 16) & 0b111111;
       UInt32 hour = (DT >> 16) >> 6 & 0b11111; // 2^6 = 64 (min), 2^5 = 32 (stunden) 
       UInt32 Year = (DT & 0b1111111) + 2000; // 2^7 = 128  
       UInt32 Month = (DT >> 7) & 0b1111; // 2^4 
       UInt32 Day = (DT >> 11) & 0b11111; // 2^5
       // An all-zero day, month and time field means no timestamp, so nothing is appended.
-      if ((sec == 0) && (hour == 0) && (Day == 0) && (Month == 0))
+      if ((minute == 0) && (hour == 0) && (Day == 0) && (Month == 0))
         return "";
 
       string DTString = string.Format("{0:00.}", Day) + "." + string.Format("{0:00.}", Month) + "." + string.Format("{0:0000.}", Year) + "    ";
-      return DTString + string.Format("{0:00.}", hour) + ":" + string.Format("{0:00.}", sec) + " Uhr";
+      return DTString + string.Format("{0:00.}", hour) + ":" + string.Format("{0:00.}", minute) + " Uhr";
     }
 
 

@@ -177,7 +177,6 @@ namespace KwlInbetriebnahme.Model
             }
             set
             {
-                string test = value;                
             }
         }
 

@@ -170,7 +170,6 @@ namespace KwlInbetriebnahme.Model
             }
             set
             {
-                string test = value;                
             }
         }
 
