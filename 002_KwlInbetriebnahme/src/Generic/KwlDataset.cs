@@ -37,15 +37,15 @@ namespace KwlInbetriebnahme.Generic
                             using (HashAlgorithm shaM = new SHA256CryptoServiceProvider())
                             {
                                 // create key based on Password
-                                byte[] key12 = shaM.ComputeHash(System.Text.Encoding.ASCII.GetBytes("DATASET_PASSWORD_PLACEHOLDER"));
-                                byte[] key16 = new Byte[key12.Length / 2];
-                                System.Array.ConstrainedCopy(key12, 0, key16, 0, key16.Length);
+                                byte[] key = shaM.ComputeHash(System.Text.Encoding.ASCII.GetBytes("DATASET_PASSWORD_PLACEHOLDER"));
+                                byte[] iv = new Byte[key.Length / 2];
+                                System.Array.ConstrainedCopy(key, 0, iv, 0, iv.Length);
                                 // decrypt 
                                 AesCryptoServiceProvider saes = new AesCryptoServiceProvider();
                                 saes.BlockSize = 128;
                                 saes.KeySize = 256;
-                                saes.Key = key12;
-                                saes.IV = key16;
+                                saes.Key = key;
+                                saes.IV = iv;
                                 CryptoStream cs = new CryptoStream(r, saes.CreateDecryptor(), CryptoStreamMode.Read);
                                 // decode 
                                 XmlSerializer Deserializer = new XmlSerializer(typeof(ExportDataset));

@@ -238,7 +238,6 @@ namespace KwlInbetriebnahme.Generic
                 // longer runs of spaces are only shortened.
                 TempString = TempString.Replace("  "," ");
                 tf.DrawString(TempString, MyFonts[5], XBrushes.Black, new XRect(TextPosLine + 2, TextPosTop + 5, 568, 200), XStringFormats.TopLeft);
-                int TempPostion = pAbschlussInfo.Notizen.Length;
                 TextPosTop += 20;
             }
 

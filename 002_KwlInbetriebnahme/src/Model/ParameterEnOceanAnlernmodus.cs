@@ -156,11 +156,11 @@ namespace KwlInbetriebnahme.Model
             get
             {
                 // Throws if SensorTypesListed is null; keys that do not parse count as 0.
-                foreach (ParameterValueState xpvc in SensorTypesListed)
+                foreach (ParameterValueState state in SensorTypesListed)
                 {
                     int i = 0;
-                    int.TryParse(xpvc.Key, out i);
-                    if (SensorName == i) return xpvc.Value;
+                    int.TryParse(state.Key, out i);
+                    if (SensorName == i) return state.Value;
                 }
                 return "-";
             }
@@ -256,11 +256,11 @@ namespace KwlInbetriebnahme.Model
                 if (!this.isElementEnabled) return "-";
                 int i = 0;
                 int.TryParse(RawValue, out i);
-                foreach (ParameterValueState xpvc in this.ParameterStates)
+                foreach (ParameterValueState state in this.ParameterStates)
                 {
                     int j = 0;
-                    int.TryParse(xpvc.Key, out j);
-                    if (i == j) return xpvc.Value;
+                    int.TryParse(state.Key, out j);
+                    if (i == j) return state.Value;
                 }
                 return "-";
             }
@@ -328,11 +328,11 @@ namespace KwlInbetriebnahme.Model
             string val = crawler.RawValue(981); //LearnState
             try
             {
-                byte levalue = 0;
+                byte parsedState = 0;
                 // An unparsable value gives state 0; byte.TryParse does not throw, so the catch
                 // never fires for it.
-                byte.TryParse(val, out levalue);
-                this.LearnState = levalue;
+                byte.TryParse(val, out parsedState);
+                this.LearnState = parsedState;
             }
             catch { }
 

@@ -53,17 +53,17 @@ namespace KwlInbetriebnahme.Model
                 return;
             
            // Only the zone of exactly this name is used; an unknown or empty RawValue writes nothing.
-           int value = ianaTimeZones.IanaTimeZone.FindIndex(x => x == RawValue);
-           if (value >= 0)  
+           int index = ianaTimeZones.IanaTimeZone.FindIndex(x => x == RawValue);
+           if (index >= 0)  
            {
-			    TimeSpan sp = ianaTimeZones.timeZoneInfo[value].BaseUtcOffset;
+			    TimeSpan offset = ianaTimeZones.timeZoneInfo[index].BaseUtcOffset;
                 // Base offset in whole minutes, without daylight saving, e.g. UTC+05:30 gives 330
                 // and UTC-03:00 gives -180.
-                int picofsec = (int)sp.TotalMinutes;
+                int offsetMinutes = (int)offset.TotalMinutes;
                 // The zone name is written before offset 5101 and flag 5103; none of the three
                 // writes happens when no index is found.
                 dev.WriteToDevice(ParaId, SubId, RawValue);
-                dev.Parameters[5101].WriteToDevice<int>(picofsec);
+                dev.Parameters[5101].WriteToDevice<int>(offsetMinutes);
 
 
 				// These zones always get a daylight-saving flag of 0, whatever TimeZoneInfo
@@ -186,7 +186,7 @@ namespace KwlInbetriebnahme.Model
 				{
                     // All other zones take the flag from the Windows zone's
                     // SupportsDaylightSavingTime.
-                    if(ianaTimeZones.timeZoneInfo[value].SupportsDaylightSavingTime)
+                    if(ianaTimeZones.timeZoneInfo[index].SupportsDaylightSavingTime)
                         dev.Parameters[5103].WriteToDevice<int>(1);
                     else
 						dev.Parameters[5103].WriteToDevice<int>(0);
@@ -209,11 +209,11 @@ namespace KwlInbetriebnahme.Model
             foreach (TimeZoneInfo display in timeZones.timeZoneInfo)
             {
 
-                var windoZone = display.Id;
+                var windowsZone = display.Id;
                 // Zones with no IANA mapping are left out of both lists so the indices stay
                 // aligned.
                 string olsonTimeZone;
-                if (TZConvert.TryWindowsToIana(windoZone, out olsonTimeZone))
+                if (TZConvert.TryWindowsToIana(windowsZone, out olsonTimeZone))
                 {
                     ianaTimeZones.timeZoneInfo.Add(display);
                     ianaTimeZones.IanaTimeZone.Add(olsonTimeZone);

@@ -50,39 +50,38 @@ namespace KwlInbetriebnahme.Model
                 // it with Format.
                 case "HomeTemperatur":
                     crawler.ReadFromDevice(552);
-                    float tmp;
+                    float temperature;
                     // A value that cannot be read shows "-", not a temperature.
-                    if (!float.TryParse(crawler.RawValue(552, 0), out tmp))
+                    if (!float.TryParse(crawler.RawValue(552, 0), out temperature))
                         return "-";
-                    // Val2 holds the integer part and Val3 the fraction, with bits 14 and 15
-                    // marking the quarter the fraction lies in.
-                    int Val = (int)(tmp * (1 << 16));
-                    int Val2 = Val & ~65535;
-                    int Val3 = Val & 65535;
+                    // Bits 14 and 15 of the fraction mark the quarter it lies in.
+                    int fixedPoint = (int)(temperature * (1 << 16));
+                    int integerPart = fixedPoint & ~65535;
+                    int fraction = fixedPoint & 65535;
 
                     // Values round to the nearest half: a fraction of 0.25 or more becomes .5
                     // and 0.75 or more rounds up to the next whole. Example: 21.8 becomes 22.0.
                     // The masks floor negative values too, so -21.8 is -22 with fraction 0.2
                     // and stays -22.0.
-                    switch (Val3 & (1 << 14 | 1 << 15))
+                    switch (fraction & (1 << 14 | 1 << 15))
                     {
                         case 0:
-                            Val3 = 0;
+                            fraction = 0;
                             break;
                         case 1 << 14:
-                            Val3 = (1 << 15);
+                            fraction = (1 << 15);
                             break;
                         case 1 << 15:
-                            Val3 = (1 << 15);
+                            fraction = (1 << 15);
                             break;
                         case 1 << 14 | 1 << 15:
-                            Val3 = 0;
-                            Val2 += 0x10000;
+                            fraction = 0;
+                            integerPart += 0x10000;
                             break;
                     }
 
-                    tmp = ((float)Val2 + Val3) / (1 << 16);
-                    return String.Format(Format, tmp);
+                    temperature = ((float)integerPart + fraction) / (1 << 16);
+                    return String.Format(Format, temperature);
                 // Unknown identifiers show the fixed FallbackValue.
                 default:
                     return FallbackValue;

@@ -97,13 +97,13 @@ namespace KwlInbetriebnahme.Model
                 // a state keyed "0" if one exists.
                 int i = 0;
                 int.TryParse(RawValue, out i);
-                foreach (ParameterValueState xpvc in ParameterStates)
+                foreach (ParameterValueState state in ParameterStates)
                 {
                     int j = 0;
                     // Keys that fail to parse also become 0, so with RawValue "0" the first such
                     // key wins.
-                    int.TryParse(xpvc.Key, out j);
-                    if (i == j) return xpvc.Value;
+                    int.TryParse(state.Key, out j);
+                    if (i == j) return state.Value;
                 }
                 if (Identifier == "HomeLuftstufe")
                 {
