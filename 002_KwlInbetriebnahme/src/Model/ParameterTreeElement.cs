@@ -438,26 +438,26 @@ namespace KwlInbetriebnahme.Model
                         // All values are read from the device before the dialog opens, so the file
                         // holds current data. The read also happens if the dialog is cancelled.
                         dev.ReadAllParameterValues(true);
-                        SaveFileDialog ret = new SaveFileDialog();
-                        ret.Filter = "xml files (*.xml)|*.xml";
-                        ret.FilterIndex = 1;
-                        ret.RestoreDirectory = true;
+                        SaveFileDialog dialog = new SaveFileDialog();
+                        dialog.Filter = "xml files (*.xml)|*.xml";
+                        dialog.FilterIndex = 1;
+                        dialog.RestoreDirectory = true;
                         
-                        if (ret.ShowDialog() == DialogResult.OK)
+                        if (dialog.ShowDialog() == DialogResult.OK)
                         {
-                            dev.WriteToFile(ret.FileName);
+                            dev.WriteToFile(dialog.FileName);
                         }
                     }
                     break;
                 case "WriteDataset":
                     if (ActualState().Key == "1")
                     {
-                        OpenFileDialog ret = new OpenFileDialog();
-                        ret.Filter = "xml files (*.xml)|*.xml";
-                        ret.FilterIndex = 1;
-                        ret.RestoreDirectory = true;
+                        OpenFileDialog dialog = new OpenFileDialog();
+                        dialog.Filter = "xml files (*.xml)|*.xml";
+                        dialog.FilterIndex = 1;
+                        dialog.RestoreDirectory = true;
 
-                        if (ret.ShowDialog() == DialogResult.OK)
+                        if (dialog.ShowDialog() == DialogResult.OK)
                         {
                             // Progress is reset and the bar is shown before the transfer and
                             // hidden after it. The transfer runs synchronously on this thread.
@@ -466,7 +466,7 @@ namespace KwlInbetriebnahme.Model
                             ProgressValue = 0;
                             DatasetUploadVisibility = true;
 
-                            WriteDatasetToDevice(dev, ret.FileName);
+                            WriteDatasetToDevice(dev, dialog.FileName);
 
                             DatasetUploadVisibility = false;
                         }
@@ -489,20 +489,20 @@ namespace KwlInbetriebnahme.Model
         private void WriteDatasetToDevice(Device dev, string Filename)
         {
             Device xmlDevice = Device.ReadFromFile(Filename);
-            double progress = 0f;
+            double progressStep = 0f;
 
-            Parameter WriteToDevice = dev.Parameters[96];
+            Parameter transferFlag = dev.Parameters[96];
 
             if (xmlDevice == null) return;
 
-            WriteToDevice.WriteToDevice("1", 0);
+            transferFlag.WriteToDevice("1", 0);
 
             if (xmlDevice.Parameters.Count > 0)
             {
                 // This is the step per file parameter. For example, 200 parameters give 0.5 each.
                 // Every path through the loop adds exactly one step, so the bar reaches 100 at the
                 // end. With an empty file the step stays 0.
-                progress = 100f / xmlDevice.Parameters.Count;
+                progressStep = 100f / xmlDevice.Parameters.Count;
             }
 
             if (xmlDevice != null && dev != null)
@@ -520,30 +520,30 @@ namespace KwlInbetriebnahme.Model
                         {
                             if (p.Values == null)
                             {
-                                ProgressValue += progress;
+                                ProgressValue += progressStep;
                                 continue;
                             }
                             else if (!IsValidParameterForTransfer(p.ParameterID))
                             {
-                                ProgressValue += progress;
+                                ProgressValue += progressStep;
                                 continue;
                             }
                             else
                             {
                                 // If any sub-index value is null, the whole parameter is skipped
                                 // rather than partly written.
-                                bool write = false;
+                                bool hasNullValue = false;
                                 for (ushort i = 0; i < p.SubIDCount; i++)
                                 {
                                     if (p.Values[i] == null)
                                     {
-                                        write = true;
+                                        hasNullValue = true;
                                     }
                                 }
 
-                                if (write)
+                                if (hasNullValue)
                                 {
-                                    ProgressValue += progress;
+                                    ProgressValue += progressStep;
                                     continue;
                                 }
 
@@ -551,12 +551,12 @@ namespace KwlInbetriebnahme.Model
                                 // The pause paces successive writes to the device.
                                 System.Threading.Thread.Sleep(50);
 
-                                ProgressValue += progress;
+                                ProgressValue += progressStep;
                             }
                         }
                         else
                         {
-                            ProgressValue += progress;
+                            ProgressValue += progressStep;
                         }
                         // This keeps the window message loop running so the progress bar repaints
                         // during the synchronous transfer.
@@ -564,7 +564,7 @@ namespace KwlInbetriebnahme.Model
                     }
                     else
                     {
-                        ProgressValue += progress;
+                        ProgressValue += progressStep;
                     }
                 }
             }
@@ -573,7 +573,7 @@ namespace KwlInbetriebnahme.Model
             // end slightly off 100.
             ProgressValue = ProgressMax;
 
-            WriteToDevice.WriteToDevice("0", 0);
+            transferFlag.WriteToDevice("0", 0);
         }
 
         /// <summary>

@@ -732,9 +732,9 @@ namespace KwlInbetriebnahme.ViewModel
             string cmd = parameter.ToString();
             if (cmd.Equals("IncrementTempValue"))
             {
-                if (this.EditParameter as EditableParameterBase is var itemList && itemList != null)
+                if (this.EditParameter as EditableParameterBase is var item && item != null)
                 {
-                    itemList.ValueIncrement();
+                    item.ValueIncrement();
                     OnPropertyChanged("EditParameter");
                 }
             }
@@ -1386,21 +1386,21 @@ namespace KwlInbetriebnahme.ViewModel
                                         ((ParameterGroupWithMsgAndAction)ParameterToExitFirst).ViewState = ParameterGroupWithMsgAndAction.ViewState_e.ViewState_GroupEntered;
                                         ViewStack.Push(new ParameterGroupWithMsgAndActionViewTypeViewModel() { Parameter = SelectedParameter });
                                         this.OnPropertyChanged("IsOkButtonVisible");
-                                        ParameterGroupWithMsgAndAction obj = this.SelectedParameter as ParameterGroupWithMsgAndAction;
+                                        ParameterGroupWithMsgAndAction enteredGroup = this.SelectedParameter as ParameterGroupWithMsgAndAction;
 
-                                        if (obj != null)
+                                        if (enteredGroup != null)
                                         {
                                             ParameterFloat cmdParameter = new ParameterFloat();
-                                            ushort temp = 0;
+                                            ushort id = 0;
                                             bool convertEnable = true;
                                             // The write only happens if both ParaId and SubId
                                             // parse as UInt16. If the first parse fails, && skips
                                             // the second, and the command is dropped.
-                                            convertEnable = convertEnable && UInt16.TryParse(obj.ActionOnEnter.ParaId, out temp);
-                                            cmdParameter.ParaId = temp;
-                                            convertEnable = convertEnable && UInt16.TryParse(obj.ActionOnEnter.SubId, out temp);
-                                            cmdParameter.SubId = temp;
-                                            cmdParameter.RawValue = obj.ActionOnEnter.Value;
+                                            convertEnable = convertEnable && UInt16.TryParse(enteredGroup.ActionOnEnter.ParaId, out id);
+                                            cmdParameter.ParaId = id;
+                                            convertEnable = convertEnable && UInt16.TryParse(enteredGroup.ActionOnEnter.SubId, out id);
+                                            cmdParameter.SubId = id;
+                                            cmdParameter.RawValue = enteredGroup.ActionOnEnter.Value;
 
                                             if (convertEnable)
                                                 KwlModel.WriteParameterToDevice(cmdParameter);
@@ -1410,18 +1410,18 @@ namespace KwlInbetriebnahme.ViewModel
                                     case ParameterGroupWithMsgAndAction.ViewState_e.ViewState_MessageOnLeaveBack:
                                     case ParameterGroupWithMsgAndAction.ViewState_e.ViewState_MessageOnLeaveHome:
                                         ViewStack.Pop();
-                                        ParameterGroupWithMsgAndAction obj2 = this.ParameterToExitFirst as ParameterGroupWithMsgAndAction;
+                                        ParameterGroupWithMsgAndAction leftGroup = this.ParameterToExitFirst as ParameterGroupWithMsgAndAction;
 
-                                        if (obj2 != null)
+                                        if (leftGroup != null)
                                         {
                                             ParameterFloat cmdParameter = new ParameterFloat();
-                                            ushort temp = 0;
+                                            ushort id = 0;
                                             bool convertEnable = true;
-                                            convertEnable = convertEnable && UInt16.TryParse(obj2.ActionOnLeave.ParaId, out temp);
-                                            cmdParameter.ParaId = temp;
-                                            convertEnable = convertEnable && UInt16.TryParse(obj2.ActionOnLeave.SubId, out temp);
-                                            cmdParameter.SubId = temp;
-                                            cmdParameter.RawValue = obj2.ActionOnLeave.Value;
+                                            convertEnable = convertEnable && UInt16.TryParse(leftGroup.ActionOnLeave.ParaId, out id);
+                                            cmdParameter.ParaId = id;
+                                            convertEnable = convertEnable && UInt16.TryParse(leftGroup.ActionOnLeave.SubId, out id);
+                                            cmdParameter.SubId = id;
+                                            cmdParameter.RawValue = leftGroup.ActionOnLeave.Value;
 
                                             if (convertEnable)
                                                 KwlModel.WriteParameterToDevice(cmdParameter);
@@ -1429,7 +1429,7 @@ namespace KwlInbetriebnahme.ViewModel
 
                                         // Leaving by Back removes the group view as well. Leaving
                                         // by Home unwinds to the root.
-                                        if (obj2.ViewState == ParameterGroupWithMsgAndAction.ViewState_e.ViewState_MessageOnLeaveBack)
+                                        if (leftGroup.ViewState == ParameterGroupWithMsgAndAction.ViewState_e.ViewState_MessageOnLeaveBack)
                                         {
                                             this.ViewStack.Pop();
                                             this.SelectedParameter = ViewStack.Peek().Parameter;
@@ -1444,7 +1444,7 @@ namespace KwlInbetriebnahme.ViewModel
                                             }
                                         }
 
-                                        if (obj2.ViewState == ParameterGroupWithMsgAndAction.ViewState_e.ViewState_MessageOnLeaveHome)
+                                        if (leftGroup.ViewState == ParameterGroupWithMsgAndAction.ViewState_e.ViewState_MessageOnLeaveHome)
                                         {
                                             while (this.ViewStack.Count > 1) PopMenueStack();
                                             this.ChildrenOfSelectedParameter = null;
@@ -1474,9 +1474,9 @@ namespace KwlInbetriebnahme.ViewModel
             string cmd = parameter.ToString();
             if (cmd.Equals("IncrementTempValue"))
             {
-                if (this.EditParameter as EditableParameterBase is var itemList && itemList != null)
+                if (this.EditParameter as EditableParameterBase is var item && item != null)
                 {
-                    return itemList.CanIncrement();
+                    return item.CanIncrement();
                 }
                 else
                     return false;
@@ -2152,8 +2152,7 @@ namespace KwlInbetriebnahme.ViewModel
                         device.DeviceInitialize(true, true);
                     if (device.Name.Contains("DRATELIO KWL"))
                     {
-                        Device usedKwl = new Device();
-                        usedKwl = device;
+                        Device usedKwl = device;
                         this.KwlModel.Initialize(devInterface, usedKwl);
                         // The connection view is popped here. If the serial read fails or throws,
                         // the exception is swallowed and the unit is used without asking for a
