@@ -26,7 +26,7 @@ namespace KWL_Update
 
         private string UpdateImageFileName { get; set; }
 
-        private const UInt32 CRC32POLYREV = (UInt32)(0xEDB88320);
+        private const UInt32 CRC32POLYREV = 0xEDB88320;
 
         private ShowOverallProgressEvent ShowOverallProgressEvt;
         private TALTEDEX.Interface.ParameterInfoLesenProgressEventArg OverallArg { get; set; }
@@ -526,8 +526,8 @@ namespace KWL_Update
             {
             }
 
-            ParaIfc.UsbLookForDevices(0x1252, unchecked((Int16)(-1)));
-            ParaIfc.UsbLookForDevices(0x2490, unchecked((Int16)(-1)));
+            ParaIfc.UsbLookForDevices(0x1252, -1);
+            ParaIfc.UsbLookForDevices(0x2490, -1);
             
             if (ParaIfc.Devices.Count == 0)
             {
@@ -1421,8 +1421,8 @@ namespace KWL_Update
             // write firmware information
             ok = ok & TryParaFirmwareSize.WriteToDevice<UInt32>(this.myBootloader.FwHeader.FirmwareSize, 0);
             ok = ok & TryParaFirmwareCRC.WriteToDevice<UInt32>(this.myBootloader.FwHeader.FirmwareCrc, 0);
-            ok = ok & TryParaFirmwareVersionHigh.WriteToDevice<UInt32>((UInt32)this.myBootloader.FwHeader.VersionHigh, 0);
-            ok = ok & TryParaFirmwareVersionLow.WriteToDevice<UInt32>((UInt32)this.myBootloader.FwHeader.VersionLow, 0);
+            ok = ok & TryParaFirmwareVersionHigh.WriteToDevice<UInt32>(this.myBootloader.FwHeader.VersionHigh, 0);
+            ok = ok & TryParaFirmwareVersionLow.WriteToDevice<UInt32>(this.myBootloader.FwHeader.VersionLow, 0);
             ok = ok & TryParaFirmwareName.WriteToDevice<String>(this.myBootloader.FwHeader.DeviceIdentifikation, 0);
             DateTime LocalDateTime = DateTime.Now;
             UInt32 DateU32;
@@ -2086,7 +2086,7 @@ namespace KWL_Update
                     System.Threading.Thread.Sleep(50);
                     // Stream zurücksetzen
                     stream.Seek(0, SeekOrigin.Begin);
-                    UInt32 CRCKalc = (UInt32)0xFFFFFFFF;
+                    UInt32 CRCKalc = 0xFFFFFFFF;
                     UInt32 Bytes2 = 0;
                     if (ok2)
                     {
@@ -2157,7 +2157,7 @@ namespace KWL_Update
                 DBit = data & 1;
                 if ((crc & 1) != DBit)
                 {
-                    crc = (UInt32)((crc >> 1) ^ CRC32POLYREV);
+                    crc = (crc >> 1) ^ CRC32POLYREV;
                 }
                 else
                 {
