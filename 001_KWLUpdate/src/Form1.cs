@@ -92,11 +92,11 @@ namespace KWL_Update
 
             ShowPanels();
 
-            String userName = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            userName = Path.Combine(userName, "HERMESelectronic");
-            if (Directory.Exists(userName) == false)
+            String settingsFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            settingsFolder = Path.Combine(settingsFolder, "HERMESelectronic");
+            if (Directory.Exists(settingsFolder) == false)
             {
-                Directory.CreateDirectory(userName);
+                Directory.CreateDirectory(settingsFolder);
             }
         }
 
@@ -1511,7 +1511,7 @@ namespace KWL_Update
         public Boolean UploadFactorySettings(KwlInbetriebnahme.Generic.KwlDataset.ExportDataStructure Data, String Serial)
         {
             TALTEDEX.Interface.Parameter FlashTransferIndex, FlashTransferParameterMenu, FlashTransferParameterSub;
-            TALTEDEX.Interface.Parameter FlashTransferFactory, FlashTransferAnzahl, ParaVerbauteRelaisPlatine, ParaSerial;
+            TALTEDEX.Interface.Parameter FlashTransferFactory, FlashTransferAnzahl, ParaSystemBefehl, ParaSerial;
             UInt16 ParaSet = 0;
             Byte EepAnzahl;
             Boolean ok = true;
@@ -1526,8 +1526,8 @@ namespace KWL_Update
             ok = ok & (FlashTransferParameterSub != null);
             this.updateDevice.Parameters.TryGetValue(ParameterIDs.TRANSFER_WERKSEINSTELLUNG, out FlashTransferFactory);
             ok = ok & (FlashTransferFactory != null);
-            this.updateDevice.Parameters.TryGetValue(4, out ParaVerbauteRelaisPlatine);
-            ok = ok & (ParaVerbauteRelaisPlatine != null);
+            this.updateDevice.Parameters.TryGetValue(4, out ParaSystemBefehl);
+            ok = ok & (ParaSystemBefehl != null);
             this.updateDevice.Parameters.TryGetValue(ParameterIDs.SERIAL_NR, out ParaSerial);
             ok = ok & (ParaSerial != null);
             if (ok == false)
@@ -1557,13 +1557,13 @@ namespace KWL_Update
             FlashTransferIndex.WriteToDevice<Byte>(0, 0);
 
             Int32 Retrycount = 10;
-            ParaVerbauteRelaisPlatine.WriteToDevice<UInt32>(SystemBEFEHL.WRITE_ALL_FACTORY_SETTINGS, 0);
+            ParaSystemBefehl.WriteToDevice<UInt32>(SystemBEFEHL.WRITE_ALL_FACTORY_SETTINGS, 0);
             do
             {
-                ParaVerbauteRelaisPlatine.ReadFromDevice();
+                ParaSystemBefehl.ReadFromDevice();
                 System.Threading.Thread.Sleep(2000);
             }
-            while ((ParaVerbauteRelaisPlatine.RawValue(0) != "0") && (Retrycount-- > 0));
+            while ((ParaSystemBefehl.RawValue(0) != "0") && (Retrycount-- > 0));
             return true;
         }
 
@@ -1571,7 +1571,7 @@ namespace KWL_Update
         {
             Boolean ok = true;
 
-            TALTEDEX.Interface.Parameter ParaVerbauteRelaisPlatine;
+            TALTEDEX.Interface.Parameter ParaSystemBefehl;
 
             // read actual device serial from device and load related factory settings from file
             this.updateDevice.Parameters[ParameterIDs.SERIAL_NR].ReadFromDevice();
@@ -1629,16 +1629,16 @@ namespace KWL_Update
             }
 
             // write update parameters
-            this.updateDevice.Parameters.TryGetValue(4, out ParaVerbauteRelaisPlatine);
-            if (ParaVerbauteRelaisPlatine != null)
+            this.updateDevice.Parameters.TryGetValue(4, out ParaSystemBefehl);
+            if (ParaSystemBefehl != null)
             {
-                ok = ok & ParaVerbauteRelaisPlatine.WriteToDevice<UInt32>(21930, 0);
+                ok = ok & ParaSystemBefehl.WriteToDevice<UInt32>(21930, 0);
                 System.Threading.Thread.Sleep(100);
-                ok = ok & ParaVerbauteRelaisPlatine.WriteToDevice<UInt32>(43605, 0);
+                ok = ok & ParaSystemBefehl.WriteToDevice<UInt32>(43605, 0);
                 System.Threading.Thread.Sleep(3000);
-                ok = ok & ParaVerbauteRelaisPlatine.WriteToDevice<UInt32>(1, 0);
+                ok = ok & ParaSystemBefehl.WriteToDevice<UInt32>(1, 0);
                 System.Threading.Thread.Sleep(3000);
-                ok = ok & ParaVerbauteRelaisPlatine.WriteToDevice<UInt32>(2, 0);
+                ok = ok & ParaSystemBefehl.WriteToDevice<UInt32>(2, 0);
                 System.Threading.Thread.Sleep(3000);
                 return ok;
             }
