@@ -680,14 +680,14 @@ namespace KWL_Update
                         {
                             String Produktname;
                             String Geraeteart;
-                            String DirPathExe;
-                            String FileNameExe;
+                            String DirPathAppData;
+                            String ParameterFileName;
                             this.updateDevice.ReadAllParameterValues(true);
                             Produktname = this.updateDevice.Parameters[ParameterIDs.PARAMETER_FILE_NAME].Value(0);
                             Geraeteart = this.updateDevice.Parameters[ParameterIDs.PARAMETER_FILE_NAME].Value(1);
-                            DirPathExe = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                            FileNameExe = Produktname + "_" + Geraeteart + ".xml";
-                            this.updateDevice.WriteToFile(Path.Combine(DirPathExe, "HERMESelectronic", FileNameExe));
+                            DirPathAppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                            ParameterFileName = Produktname + "_" + Geraeteart + ".xml";
+                            this.updateDevice.WriteToFile(Path.Combine(DirPathAppData, "HERMESelectronic", ParameterFileName));
 
                             // update progress bar
                             arg.Maximum = 100;
@@ -1589,10 +1589,10 @@ namespace KWL_Update
                     {
                         return false;
                     }
-                    String DirPathExe = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                    String DirPathAppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
                     TALTEDEX.Interface.Parameter CommandParaWriteFactory;
-                    String FileNameExe = UpdateParaFileName.Value(0) + "_" + UpdateParaFileName.Value(1) + ".xml";
-                    Device RestoreDevice = TALTEDEX.Interface.Device.ReadFromFile(Path.Combine(DirPathExe, "HERMESelectronic", FileNameExe));
+                    String ParameterFileName = UpdateParaFileName.Value(0) + "_" + UpdateParaFileName.Value(1) + ".xml";
+                    Device RestoreDevice = TALTEDEX.Interface.Device.ReadFromFile(Path.Combine(DirPathAppData, "HERMESelectronic", ParameterFileName));
                     // write the serial number from the saved parameter file
                     this.updateDevice.Parameters[ParameterIDs.SERIAL_NR].WriteToDevice(RestoreDevice.Parameters[ParameterIDs.SERIAL_NR].Values);                  
                     System.Threading.Thread.Sleep(200);
@@ -1662,15 +1662,15 @@ namespace KWL_Update
             // read parameter "Produktname"
             UpdateParaFileName.ReadFromDevice();
 
-            // try to read exe-Path
-            String DirPathExe = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            String FileNameExe = UpdateParaFileName.Value(0) + "_" + UpdateParaFileName.Value(1) + ".xml";
+            // try to read AppData-Path
+            String DirPathAppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            String ParameterFileName = UpdateParaFileName.Value(0) + "_" + UpdateParaFileName.Value(1) + ".xml";
 
             // does the configuration file exist?
             try
             {
-                FileInfo ExeFile = new FileInfo(Path.Combine(DirPathExe, "HERMESelectronic", FileNameExe));
-                if (ExeFile.Exists)
+                FileInfo ParameterFile = new FileInfo(Path.Combine(DirPathAppData, "HERMESelectronic", ParameterFileName));
+                if (ParameterFile.Exists)
                 {
                     return true;
                 }
@@ -1718,9 +1718,9 @@ namespace KWL_Update
                 }
 
                 // load device settings from previously saved file
-                String DirPathExe = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                String FileNameExe = ProduktnamePara.Value(0) + "_" + ProduktnamePara.Value(1) + ".xml";
-                Device RestoreDevice = TALTEDEX.Interface.Device.ReadFromFile(Path.Combine(DirPathExe, "HERMESelectronic", FileNameExe));
+                String DirPathAppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                String ParameterFileName = ProduktnamePara.Value(0) + "_" + ProduktnamePara.Value(1) + ".xml";
+                Device RestoreDevice = TALTEDEX.Interface.Device.ReadFromFile(Path.Combine(DirPathAppData, "HERMESelectronic", ParameterFileName));
 
                 // write device settings
                 if (RestoreDevice != null)
