@@ -1027,7 +1027,6 @@ namespace KWL_Update
                 {
                     progress = 100;
                 }
-                String txt1 = progress.ToString() + "% written";
             }
             this.PanelUpdateProcess.ShowStepProgres((Int32)progress);
         }
@@ -1044,7 +1043,6 @@ namespace KWL_Update
                 {
                     progress = 100;
                 }
-                String txt1 = progress.ToString() + "% written";
             }
             this.PanelUpdateProcess.ShowOverallProgres((Int32)progress);
         }
@@ -1320,8 +1318,6 @@ namespace KWL_Update
 
                 if ((ParaBlockAdr != null) && (ParaBlockData != null) && (ParaBootloaderBefehl != null))
                 {
-                    int DataLength = data.Length;
-
                     // Daten schreiben
                     bool ok = true;
                     System.Threading.Thread.Sleep(10);
