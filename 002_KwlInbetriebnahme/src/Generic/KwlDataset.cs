@@ -58,7 +58,7 @@ namespace KwlInbetriebnahme.Generic
                             }
                         }
                     }
-                    catch (Exception f)
+                    catch (Exception)
                     {
 
                     }

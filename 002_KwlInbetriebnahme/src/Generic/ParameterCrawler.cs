@@ -91,7 +91,7 @@ namespace KwlInbetriebnahme.Generic
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
 
